@@ -69,7 +69,7 @@ namespace TestClassifyBySize {
                     current.L2OperatorClassifyByFeatures.Comparator.Comparators[0].b0b1.MaxDistance = 2;
                     current.L2OperatorClassifyByFeatures.Comparator.Comparators[1].a0a1.MaxDistance = 2;
                     current.L2OperatorClassifyByFeatures.Comparator.Comparators[1].b0b1.MaxDistance = 2;
-                    current.L2OperatorClassifyByFeatures.Type = Agora.Model.OperatorLevel2.CClassifyByFeatures.ClassificationType.CLASSIFY_BY_SIZE;
+                    current.L2OperatorClassifyByFeatures.Type = Agora.Model.OperatorLevel2.CClassifyByFeatures.ClassificationType.ClassifyBySize;
                 }
                 current.L2ClassifyByFeatures();
             }

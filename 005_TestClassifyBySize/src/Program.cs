@@ -43,13 +43,13 @@ namespace TestClassifyBySize
             // One comparator is built per analysis dimension; the code below indexes dimensions 0
             // and 1, so at least two are expected.
             viewModel.L2OperatorClassifyByFeatures.Comparator = new CFeaturesComparator(viewModel.AnalysisGetDimensions().Length);
-            // Each tolerance is 2, so with DIFFERENCE classification a CC is meant to become CHAR
+            // Each tolerance is 2, so with ClassifyBySize classification a CC is meant to become CHAR
             // when its first two features fall within 2 of the reference 10.
             viewModel.L2OperatorClassifyByFeatures.Comparator.Comparators[0].a0a1.MaxDistance = 2;
             viewModel.L2OperatorClassifyByFeatures.Comparator.Comparators[0].b0b1.MaxDistance = 2;
             viewModel.L2OperatorClassifyByFeatures.Comparator.Comparators[1].a0a1.MaxDistance = 2;
             viewModel.L2OperatorClassifyByFeatures.Comparator.Comparators[1].b0b1.MaxDistance = 2;
-            viewModel.L2OperatorClassifyByFeatures.Type = Agora.Model.OperatorLevel2.CClassifyByFeatures.ClassificationType.DIFFERENCE;
+            viewModel.L2OperatorClassifyByFeatures.Type = Agora.Model.OperatorLevel2.CClassifyByFeatures.ClassificationType.ClassifyBySize;
             viewModel.L2ClassifyByFeatures();
 
             viewModel.AnalysisGenerateDebugImage("debug01.png",new List<string>(){"CHAR"});

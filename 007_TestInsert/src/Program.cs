@@ -7,7 +7,6 @@ using Agora.Model;
 using Agora.Model.ImageAnalysis;
 using Agora.Model.OperatorLevel0;
 using Agora.Model.OperatorLevel0.Pairing;
-using Agora.Model.OperatorLevel0.Acquisition;
 using Agora.Model.OperatorLevel1;
 
 using System.Diagnostics;

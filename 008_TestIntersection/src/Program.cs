@@ -9,7 +9,6 @@ using Agora.ViewModel;
 using Agora.Model;
 using Agora.Model.ImageAnalysis;
 using Agora.Model.OperatorLevel0.Pairing;
-using Agora.Model.OperatorLevel0.Iterator;
 using Agora.Model.OperatorLevel1;
 using Agora.Model.OperatorLevel2;
 using Agora.Model.OperatorLevel3;

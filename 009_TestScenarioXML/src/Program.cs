@@ -7,6 +7,7 @@ using Agora.Model.ImageAnalysis;
 using Agora.Model.OperatorMisc;
 using Agora.Model.OperatorLevel0.Pairing;
 using Agora.Model.OperatorLevel1;
+using Agora.Model.OperatorLevel2;
 
 namespace TestScenarioXML
 {
@@ -32,7 +33,7 @@ namespace TestScenarioXML
       
       // The child and new-object type names must match the labels created by the two earlier
       // steps, so those steps are added first.
-      CClassify neweoc = new CClassify();
+      CClassifyByFeatures neweoc = new CClassifyByFeatures();
 
       // Four feature bounds, matching the comparator size and the four coefficients.
       neweoc.ChildFeatures = new CFeatures(new double[] { 0, 0, 0, 0 }, new double[] { 1, 2, 3, 4 });
@@ -41,7 +42,7 @@ namespace TestScenarioXML
       neweoc.EOCTypeChild = "CHILD";
       neweoc.EOCTypeNewEOC = "NEW";
       neweoc.EOCTypeParent = "DOCUMENT";
-      neweoc.Type = CClassify.ClassificationType.Linear;
+      neweoc.Type = CClassifyByFeatures.ClassificationType.ClassifyByPosition;
       step = new CScenarioStep(neweoc);
       scen.AddStep(step);
 

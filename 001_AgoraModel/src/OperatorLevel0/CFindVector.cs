@@ -1,7 +1,6 @@
 using Agora.Model.ImageAnalysis;
 using Agora.Model.OperatorLevel0.Pairing;
 using Agora.Model.Utils;
-using Agora.Utils;
 
 namespace Agora.Model.OperatorLevel0
 {

@@ -28,5 +28,16 @@ namespace Agora.Model.OperatorLevel0
       var instanceChild = pChild.Value.PairedWith;
       instanceChild.Value.Features = ComputeFeatures(instanceChild.Value);
     }
+
+    /// <summary>
+    /// The element's features recomputed from its children with the operator's modes, which it
+    /// keeps.
+    /// </summary>
+    protected CFeatures ComputeFeatures(CEOC eoc)
+    {
+      eoc.FeatureModes = CFeatureMode.CloneArray(FeatureModes);
+      eoc.ComputeFeatures();
+      return eoc.Features;
+    }
   }
 }

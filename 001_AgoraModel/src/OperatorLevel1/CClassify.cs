@@ -153,11 +153,11 @@ namespace Agora.Model.OperatorLevel1
       pairing.SetProjectionMatrixsFromDiagonalValues(Coefficients);
       // A single comparator is used for the one child feature set, and there is no graph-to-graph
       // scoring.
-      pairing.FeaturesComparatorsPatternGraph = new CFeaturesComparator[] { Comparator };
-      pairing.FeaturesComparatorsGraphGraph = null;
+      pairing.PatternGraphComparators = new CFeaturesComparator[] { Comparator };
+      pairing.GraphGraphComparators = null;
 
       // One default mode is used for each value in ChildFeatures.
-      CFeatureMode[] modePoint = CFeatureMode.BuildArray(ChildFeatures.Array.Length);
+      CFeatureMode[] modePoint = CFeatureMode.BuildArray(ChildFeatures.a.Length);
 
       COperator op;
       op = new COperatorInsert(Pattern);

@@ -219,8 +219,8 @@ namespace Agora.Model.OperatorLevel1
       pairing.SetProjectionMatrixsFromDiagonalValues(
                                                         Coefficients
                                                     );
-      pairing.FeaturesComparatorsPatternGraph = PatternGraphComparators;
-      pairing.FeaturesComparatorsGraphGraph = GraphGraphComparators;
+      pairing.PatternGraphComparators = PatternGraphComparators;
+      pairing.GraphGraphComparators = GraphGraphComparators;
 
       CFeatureMode[] modePoint = CFeatureMode.BuildArray(Modes.Length);
 

@@ -41,6 +41,16 @@ namespace Agora.Model.OperatorLevel2
       set { bigEOCSize = value; }
     }
 
+    public override CStepOperator Clone()
+    {
+      CDeleteIncludedEOC clone = new CDeleteIncludedEOC();
+      clone.EOCTypeParent = EOCTypeParent;
+      clone.EOCTypeBig = EOCTypeBig;
+      clone.EOCTypeSmall = EOCTypeSmall;
+      clone.BigEOCSize = (BigEOCSize == null) ? null : (double[])BigEOCSize.Clone();
+      return clone;
+    }
+
     /// <summary>
     /// Apply only logs and returns false. It never changes the graph.
     /// </summary>

@@ -222,15 +222,15 @@ namespace Agora.Model.OperatorLevel3
                 case SpacingType.Maximum:
                     if (Horizontal == false)
                     {
-                        // In vertical mode the X comparator is given YSpacing and the Y comparator
-                        // XTolerance, so the limits are taken from the opposite-axis properties.
+                        // In vertical mode the X comparator is given XTolerance (alignment across the
+                        // spacing axis) and the Y comparator YSpacing (the gap along it).
                         maxComp.Comparators[xIndex].a0b1.SignedDistance = false;
-                        maxComp.Comparators[xIndex].a0b1.MaxDistance = YSpacing;
+                        maxComp.Comparators[xIndex].a0b1.MaxDistance = XTolerance;
 
                         // The distance is signed along the spacing axis, so the order of the two
                         // children along that axis matters.
                         maxComp.Comparators[yIndex].a0b1.SignedDistance = true;
-                        maxComp.Comparators[yIndex].a0b1.MaxDistance = XTolerance;
+                        maxComp.Comparators[yIndex].a0b1.MaxDistance = YSpacing;
                     } 
                     else if (Horizontal == true)
                     {

@@ -722,10 +722,10 @@ namespace Agora.Model.OperatorMisc
                 Trace.WriteLine(_ThumbnailsCounter);
 
             // The first dot-separated token of an ID is the page ID, so each page's thumbnails go
-            // into their own directory, for example "alto\images_text\00042".
+            // into their own directory, for example "alto/images_text/00042".
             string[] filenameTokens = ID.Split('.');
             string filenameDir = filenameTokens[0];
-            string basepath = Path.Combine(Path.Combine(GLOBALDATA.ProjectDirectory, "alto\\images_text"), filenameDir);
+            string basepath = Path.Combine(Path.Combine(GLOBALDATA.ProjectDirectory, "alto/images_text"), filenameDir);
 
             if (!Directory.Exists(basepath))
             {
@@ -744,7 +744,7 @@ namespace Agora.Model.OperatorMisc
 
             string[] filenameTokens = ID.Split('.');
             string filenameDir = filenameTokens[0];
-            string basepath = Path.Combine(Path.Combine(GLOBALDATA.ProjectDirectory, "alto\\images_illustration"), filenameDir);
+            string basepath = Path.Combine(Path.Combine(GLOBALDATA.ProjectDirectory, "alto/images_illustration"), filenameDir);
 
             if (!Directory.Exists(basepath))
             {

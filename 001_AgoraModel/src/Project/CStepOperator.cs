@@ -1,5 +1,4 @@
 using Agora.Model.ImageAnalysis;
-using Agora.View.Project;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
@@ -18,7 +17,6 @@ namespace Agora.Model.Project
 	[XmlInclude(typeof(Agora.Model.OperatorMisc.CDeleteLabel))]
 	[XmlInclude(typeof(Agora.Model.OperatorMisc.CExportResults))]
 	[XmlInclude(typeof(Agora.Model.OperatorLevel1.CDelete))]
-	[XmlInclude(typeof(Agora.Model.OperatorLevel3.CTextSegmentation))]
 	[XmlInclude(typeof(Agora.Model.OperatorLevel3.CEuclidianSpacing))]
 	[XmlInclude(typeof(Agora.Model.OperatorLevel1.CFindCC))]
 	public abstract class CStepOperator

@@ -16,7 +16,8 @@ namespace Agora.Model.Utils
         /// </summary>
         public CCache(string filename)
         {
-            string curdir = GLOBALDATA.ProjectDirectory + "/_CACHE";
+            // With no project directory, the cache lands beside the image.
+            string curdir = (GLOBALDATA.ProjectDirectory ?? System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(filename))) + "/_CACHE";
 
             if (!System.IO.Directory.Exists(curdir))
             {

@@ -104,6 +104,12 @@ namespace Agora.Model.Utils
             return *pixel;
         }
 
+        public unsafe void SetPixel32bpp(int x, int y, PixelData32bpp value)
+        {
+            PixelData32bpp*    pixel        = (PixelData32bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData32bpp));
+            *pixel = value;
+        }
+
         public unsafe PixelData24bpp GetPixel24bpp(int x, int y)
         {
             PixelData24bpp*    pixel        = (PixelData24bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData24bpp));

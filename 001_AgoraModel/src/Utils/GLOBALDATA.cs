@@ -71,12 +71,12 @@ namespace Agora.Model.Utils
         /// <summary>
         /// Directory for images associated to ALTO OCR
         /// </summary>
-        public const string DIR_ALTO_IMAGES_TEXT = "alto\\images_text";
+        public const string DIR_ALTO_IMAGES_TEXT = "alto/images_text";
 
         /// <summary>
         /// Directory for images associated to ALTO BorderLine/Illustration
         /// </summary>
-        public const string DIR_ALTO_IMAGES_ILLUSTRATION = "alto\\images_illustration";
+        public const string DIR_ALTO_IMAGES_ILLUSTRATION = "alto/images_illustration";
 
         /// <summary>
         /// Directory for TEI

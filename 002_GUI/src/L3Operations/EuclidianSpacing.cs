@@ -6,8 +6,6 @@ using System.Drawing.Imaging;
 using AForge.Imaging;
 using Agora.Utilities;
 using Agora.Model.OperatorLevel3;
-using Agora.Image;
-using Agora.Image.OperatorLevel2;
 
 namespace GUI.L3Operations
 {
@@ -752,7 +750,7 @@ namespace GUI.L3Operations
             this.Operator.Horizontal = true;
             // The defaults match the designer state: Maximum is the checked spacing type and
             // Horizontal is the checked mode.
-            this.Operator.Type = CEuclidianSpacing.SpacingType.eMaximum;
+            this.Operator.Type = CEuclidianSpacing.SpacingType.Maximum;
             this.Operator.XSpacing = 0;
             this.Operator.XTolerance = 0;
             this.Operator.YSpacing = 0;

@@ -195,7 +195,7 @@ namespace Agora.Model.OperatorLevel0.Pairing
         /// Build projection matrix from a set of diagonal values
         /// </summary>
         /// <param name="diagonalValues"></param>
-        protected void SetProjectionMatrixsFromDiagonalValues(double[][] diagonalValues)
+        public void SetProjectionMatrixsFromDiagonalValues(double[][] diagonalValues)
         {
             // Projections are built once and cached; changing Coefficients later has no effect on
             // an evaluator already used.
