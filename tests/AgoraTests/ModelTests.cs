@@ -205,9 +205,13 @@ namespace AgoraTests
         [Fact]
         public void ScenarioSavedAndLoadedAppliesTheSameSteps()
         {
-            CScenario s = LabelledPage(Sizes, "CC", "CHAR", "BOX");
+            CScenario s = LabelledPage(Sizes, "CC", "CHAR", "BOX", "WORD", "INTERSECT");
             TestPage.Add(s, Classify(CClassifyByFeatures.ClassificationType.ClassifyBySize, new double[5], new double[] { 10, 10, 0, 0, 0 }, 2, false));
             TestPage.Add(s, PairInsert("BOX", 1000, new double[] { 1000, 1000, 1000, 1000, 1000 }, false));
+            CFeaturesComparator gap = new CFeaturesComparator(5);
+            gap.Comparators[0].b0a1.MaxDistance = 50;
+            TestPage.Add(s, new Agora.Model.OperatorLevel2.CFusion("DOCUMENT", "CHAR", "WORD", gap, null, CFeatureMode.BuildArray(5)));
+            TestPage.Add(s, new CIntersect("DOCUMENT", new string[] { "WORD", "BOX" }, "INTERSECT", new double[][] { new double[] { 1, 0, 0, 0, 0 } }, null, CFeatureMode.BuildArray(5)));
             string file = Path.Combine(TestPage.NewFolder(), "s.xml");
             s.Save(file);
 
@@ -217,11 +221,13 @@ namespace AgoraTests
 
             Assert.Equal(s.Steps.Select(x => x.Operator.GetType()), loaded.Steps.Select(x => x.Operator.GetType()));
             Assert.Equal(s.Steps.Select(x => x.ToString()), loaded.Steps.Select(x => x.ToString()));
-            foreach (string label in new[] { "CC", "CHAR", "BOX" })
+            foreach (string label in new[] { "CC", "CHAR", "BOX", "WORD", "INTERSECT" })
             {
                 Assert.Equal(TestPage.Count(s.Analysis, label), TestPage.Count(loaded.Analysis, label));
             }
             Assert.Equal(GLOBALDATA.ScenarioSteps, loaded.Steps.Select(x => x.ToString()));
+            Assert.Equal(2, TestPage.Count(loaded.Analysis, "WORD"));
+            Assert.Equal(1, TestPage.Count(loaded.Analysis, "INTERSECT"));
         }
 
         #endregion

@@ -213,6 +213,37 @@ namespace AgoraTests
         }
 
         [Fact]
+        public void ProjectLoadAppliesTheSavedSteps()
+        {
+            string dir = TestPage.NewFolder();
+            TestPage.Write(Path.Combine(dir, "pages"), "a.png", 200, 100, new Rectangle(10, 10, 6, 10), new Rectangle(20, 10, 6, 10), new Rectangle(60, 10, 6, 10), new Rectangle(150, 60, 20, 20));
+            CProject project = new CProject();
+            project.SetDirectory(dir);
+            project.SetImagesSubDirectory("pages");
+            project.SetCurrentImage(0);
+            CFeatureMode[] modes = CFeatureMode.BuildArray(5);
+            modes[1] = new CFeatureMode(CFeatureMode.SetFeatureMode.AverageAll, CFeatureMode.SetFeatureMode.AverageAll);
+            TestPage.Add(project.Scenario, new CCreateLabel("CC"), new CCreateLabel("WORD"), new CCreateLabel("PAIR"), new CCreateLabel("BIG"), new CCreateLabel("TMP"),
+                new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false), Wrap("WORD"),
+                new CSetFeatures("DOCUMENT", "WORD", modes, true),
+                new CEuclidianSpacing("DOCUMENT", "WORD", "WORD", "PAIR", true, CEuclidianSpacing.SpacingType.Maximum, 10, 3, 10, 3, false),
+                new CDelete("DOCUMENT", "WORD", false, true),
+                new CEuclidianFeatures("DOCUMENT", "CC", "BIG", false, false, true, 0, 0, 0, 0, 0, 0, 0, 0, CEuclidianFeatures.SizeClassificationType.Minimum, 15, 0, 15, 0, false),
+                new CDeleteLabel("TMP"));
+            project.ScenarioSave("scenario.xml");
+            project.Save(Path.Combine(dir, "project.xml"));
+
+            CProject loaded = CProject.Load(Path.Combine(dir, "project.xml"));
+
+            CImageAnalysis analysis = loaded.Scenario.Analysis;
+            Assert.Equal(12, loaded.Scenario.Steps.Count);
+            Assert.Equal(new Rectangle(10, 10, 16, 10), TestPage.Elements(analysis, "PAIR").Single().BoundingBox);
+            Assert.Equal(2, TestPage.Count(analysis, "WORD"));
+            Assert.Equal(new Rectangle(150, 60, 20, 20), TestPage.Elements(analysis, "BIG").Single().BoundingBox);
+            Assert.Null(analysis.GetEOCTypeByName("TMP"));
+        }
+
+        [Fact]
         public void ClassifyOfLevelOneRunsWhenApplied()
         {
             Rectangle[] sizes = { new Rectangle(20, 5, 11, 11), new Rectangle(100, 50, 10, 10), new Rectangle(60, 40, 5, 5), new Rectangle(150, 40, 30, 30) };
