@@ -36,17 +36,6 @@ namespace AgoraTests
             new Rectangle(10, 15, 6, 10), new Rectangle(20, 15, 6, 10), new Rectangle(30, 15, 6, 10), new Rectangle(90, 15, 6, 10), new Rectangle(100, 15, 6, 10)
         };
 
-        private static CScenario LabelledPage(Rectangle[] shapes, params string[] labels)
-        {
-            CScenario s = TestPage.Scenario(200, 100, shapes);
-            foreach (string label in labels)
-            {
-                TestPage.Add(s, new CCreateLabel(label));
-            }
-            TestPage.Add(s, new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false));
-            return s;
-        }
-
         private static CClassifyByFeatures Classify(CClassifyByFeatures.ClassificationType type, double[] a, double[] b, double tolerance, bool replace)
         {
             CFeaturesComparator comparator = new CFeaturesComparator(5);
@@ -112,7 +101,7 @@ namespace AgoraTests
         [Fact]
         public void ClassifyByPositionKeepsTheShapeInPlace()
         {
-            CScenario s = LabelledPage(Sizes, "CC", "CHAR");
+            CScenario s = TestPage.Labelled(Sizes, "CC", "CHAR");
             TestPage.Add(s, Classify(CClassifyByFeatures.ClassificationType.ClassifyByPosition, new double[] { 20, 5, 0, 0, 0 }, new double[] { 30, 15, 0, 0, 0 }, 5, false));
 
             Assert.Equal(new[] { new Rectangle(20, 5, 11, 11) }, Boxes(TestPage.Elements(s.Analysis, "CHAR")));
@@ -123,7 +112,7 @@ namespace AgoraTests
         [InlineData(true)]
         public void ClassifyBySizeIgnoresPositionAndReplaceDropsTheChildren(bool replace)
         {
-            CScenario s = LabelledPage(Sizes, "CC", "CHAR");
+            CScenario s = TestPage.Labelled(Sizes, "CC", "CHAR");
             TestPage.Add(s, Classify(CClassifyByFeatures.ClassificationType.ClassifyBySize, new double[5], new double[] { 10, 10, 0, 0, 0 }, 2, replace));
 
             List<CEOC> chars = TestPage.Elements(s.Analysis, "CHAR");
@@ -136,7 +125,7 @@ namespace AgoraTests
         public void ClassifyByFormIgnoresSize()
         {
             Rectangle[] shapes = { new Rectangle(10, 10, 10, 10), new Rectangle(40, 10, 30, 30), new Rectangle(100, 10, 10, 30) };
-            CScenario s = LabelledPage(shapes, "CC", "CHAR");
+            CScenario s = TestPage.Labelled(shapes, "CC", "CHAR");
             TestPage.Add(s, Classify(CClassifyByFeatures.ClassificationType.ClassifyByForm, new double[5], new double[] { 10, 10, 0, 0, 0 }, 2, false));
 
             Assert.Equal(new[] { shapes[0], shapes[1] }, Boxes(TestPage.Elements(s.Analysis, "CHAR")));
@@ -145,7 +134,7 @@ namespace AgoraTests
         [Fact]
         public void InsertOfOneChildTypeWrapsEachMatch()
         {
-            CScenario s = LabelledPage(Letters, "CC", "BOX");
+            CScenario s = TestPage.Labelled(Letters, "CC", "BOX");
             CInsert insert = new CInsert("DOCUMENT", new string[] { "CC" }, "BOX", CFeatures.BuildArray(1, 5), new CPairingEvaluator(), null, CFeatureMode.BuildArray(5), true);
             TestPage.Add(s, insert);
 
@@ -160,7 +149,7 @@ namespace AgoraTests
         public void InsertOfTwoChildsLoopsUntilNothingPairs(bool loop, int groups)
         {
             Rectangle[] four = { new Rectangle(10, 15, 6, 10), new Rectangle(20, 15, 6, 10), new Rectangle(30, 15, 6, 10), new Rectangle(40, 15, 6, 10) };
-            CScenario s = LabelledPage(four, "CC");
+            CScenario s = TestPage.Labelled(four, "CC");
             TestPage.Add(s, PairInsert("CC", 5, null, loop));
 
             CEOC root = s.Analysis.Graph.GetRoot();
@@ -172,7 +161,7 @@ namespace AgoraTests
         [Fact]
         public void FusionJoinsLettersIntoWords()
         {
-            CScenario s = LabelledPage(Letters, "CC", "WORD");
+            CScenario s = TestPage.Labelled(Letters, "CC", "WORD");
             CFeaturesComparator comparator = new CFeaturesComparator(5);
             comparator.Comparators[0].b0a1.MaxDistance = 20;
             TestPage.Add(s, new Agora.Model.OperatorLevel2.CFusion("DOCUMENT", "CC", "WORD", comparator, null, CFeatureMode.BuildArray(5)));
@@ -186,7 +175,7 @@ namespace AgoraTests
         public void IntersectGroupsCrossingElements()
         {
             Rectangle[] cross = { new Rectangle(40, 0, 10, 10), new Rectangle(40, 80, 10, 10), new Rectangle(0, 40, 10, 10), new Rectangle(80, 40, 10, 10), new Rectangle(150, 0, 10, 10), new Rectangle(150, 80, 10, 10) };
-            CScenario s = LabelledPage(cross, "CC", "IMAGE", "INTERSECT");
+            CScenario s = TestPage.Labelled(cross, "CC", "IMAGE", "INTERSECT");
             CInsert vertical = PairInsert("IMAGE", -1, null, false);
             vertical.Evaluator.GraphGraphComparators[0][1].Comparators[0].a0a1.MaxDistance = 5;
             CInsert horizontal = PairInsert("IMAGE", -1, null, false);
@@ -205,7 +194,7 @@ namespace AgoraTests
         [Fact]
         public void ScenarioSavedAndLoadedAppliesTheSameSteps()
         {
-            CScenario s = LabelledPage(Sizes, "CC", "CHAR", "BOX", "WORD", "INTERSECT");
+            CScenario s = TestPage.Labelled(Sizes, "CC", "CHAR", "BOX", "WORD", "INTERSECT");
             TestPage.Add(s, Classify(CClassifyByFeatures.ClassificationType.ClassifyBySize, new double[5], new double[] { 10, 10, 0, 0, 0 }, 2, false));
             TestPage.Add(s, PairInsert("BOX", 1000, new double[] { 1000, 1000, 1000, 1000, 1000 }, false));
             CFeaturesComparator gap = new CFeaturesComparator(5);
@@ -303,9 +292,9 @@ namespace AgoraTests
             Rectangle[] shapes = { far, new Rectangle(10, 20, 6, 10), new Rectangle(20, 20, 6, 10) };
             double[] neighbourhood = { 15, 1000, 1000, 1000, 1000 };
 
-            CScenario without = LabelledPage(shapes, "CC", "PAIR");
+            CScenario without = TestPage.Labelled(shapes, "CC", "PAIR");
             TestPage.Add(without, PairInsert("PAIR", -1, null, false));
-            CScenario with = LabelledPage(shapes, "CC", "PAIR");
+            CScenario with = TestPage.Labelled(shapes, "CC", "PAIR");
             TestPage.Add(with, PairInsert("PAIR", -1, neighbourhood, false));
 
             Assert.Contains(TestPage.Elements(without.Analysis, "PAIR")[0].Childs, c => c.BoundingBox == far);

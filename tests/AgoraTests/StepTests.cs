@@ -20,17 +20,6 @@ namespace AgoraTests
     {
         #region Pages
 
-        private static CScenario Page(Rectangle[] shapes, params string[] labels)
-        {
-            CScenario s = TestPage.Scenario(200, 100, shapes);
-            foreach (string label in labels)
-            {
-                TestPage.Add(s, new CCreateLabel(label));
-            }
-            TestPage.Add(s, new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false));
-            return s;
-        }
-
         /// <summary>
         /// Each CC wrapped in an element of the given label.
         /// </summary>
@@ -59,7 +48,7 @@ namespace AgoraTests
         [Fact]
         public void DeleteLabelRemovesIt()
         {
-            CScenario s = Page(Three, "CC", "TMP");
+            CScenario s = TestPage.Labelled(Three, "CC", "TMP");
             TestPage.Add(s, new CDeleteLabel("tmp"));
 
             Assert.Null(s.Analysis.GetEOCTypeByName("TMP"));
@@ -72,7 +61,7 @@ namespace AgoraTests
         [InlineData(true)]
         public void DeleteKeepsOrDropsTheChildren(bool deleteAll)
         {
-            CScenario s = Page(Three, "CC", "BOX");
+            CScenario s = TestPage.Labelled(Three, "CC", "BOX");
             TestPage.Add(s, Wrap("BOX"), new CDelete("DOCUMENT", "BOX", deleteAll, false));
 
             CEOC root = s.Analysis.Graph.GetRoot();
@@ -86,7 +75,7 @@ namespace AgoraTests
         [InlineData(true, 1)]
         public void DeleteLoopsUntilNothingIsLeft(bool loop, int boxes)
         {
-            CScenario s = Page(Three, "CC", "BOX");
+            CScenario s = TestPage.Labelled(Three, "CC", "BOX");
             CImageAnalysis analysis = s.Analysis;
             CEOCType box = analysis.GetEOCTypeByName("BOX");
             CEOC leaf = TestPage.Elements(analysis, "CC")[0];
@@ -106,7 +95,7 @@ namespace AgoraTests
         [Fact]
         public void SetFeaturesRecomputesWithTheModesOnce()
         {
-            CScenario s = Page(Three, "CC", "BOX");
+            CScenario s = TestPage.Labelled(Three, "CC", "BOX");
             TestPage.Add(s, Wrap("BOX"));
             CFeatureMode[] modes = CFeatureMode.BuildArray(5);
             modes[1] = new CFeatureMode(CFeatureMode.SetFeatureMode.AverageAll, CFeatureMode.SetFeatureMode.AverageAll);
@@ -123,7 +112,7 @@ namespace AgoraTests
         [Fact]
         public void SetPointModeRecomputesTheFeatures()
         {
-            CScenario s = Page(Three, "CC", "BOX");
+            CScenario s = TestPage.Labelled(Three, "CC", "BOX");
             TestPage.Add(s, Wrap("BOX"));
             CFeatureMode[] modes = CFeatureMode.BuildArray(5);
             modes[0] = new CFeatureMode(CFeatureMode.SetFeatureMode.AverageAll, CFeatureMode.SetFeatureMode.AverageAll);
@@ -145,7 +134,7 @@ namespace AgoraTests
         public void EuclidianFeaturesFiltersByPositionAndSize(bool useSize, CEuclidianFeatures.SizeClassificationType sizeType, params int[] lefts)
         {
             Rectangle[] shapes = { new Rectangle(20, 20, 10, 10), new Rectangle(100, 20, 30, 30), new Rectangle(130, 60, 10, 10), new Rectangle(170, 80, 10, 10) };
-            CScenario s = Page(shapes, "CC", "NEW");
+            CScenario s = TestPage.Labelled(shapes, "CC", "NEW");
             CEuclidianFeatures op = new CEuclidianFeatures("DOCUMENT", "CC", "NEW", false, true, useSize,
                 0, 0, 0, 0, 0, 150, 0, 75, sizeType, 15, 2, 15, 2, false);
             op.SizeX = op.SizeY = (sizeType == CEuclidianFeatures.SizeClassificationType.Exact) ? 9 : 15;
@@ -176,7 +165,7 @@ namespace AgoraTests
         public void EuclidianSpacingGroupsCloseNeighbours(bool horizontal)
         {
             Rectangle[] shapes = horizontal ? Three : new[] { new Rectangle(10, 10, 10, 6), new Rectangle(10, 24, 10, 6), new Rectangle(10, 60, 10, 6) };
-            CScenario s = Page(shapes, "CC", "WORD", "PAIR");
+            CScenario s = TestPage.Labelled(shapes, "CC", "WORD", "PAIR");
             TestPage.Add(s, Wrap("WORD"));
             TestPage.Add(s, new CEuclidianSpacing("DOCUMENT", "WORD", "WORD", "PAIR", horizontal, CEuclidianSpacing.SpacingType.Maximum, 10, 3, 10, 3, false));
 
@@ -247,7 +236,7 @@ namespace AgoraTests
         public void ClassifyOfLevelOneRunsWhenApplied()
         {
             Rectangle[] sizes = { new Rectangle(20, 5, 11, 11), new Rectangle(100, 50, 10, 10), new Rectangle(60, 40, 5, 5), new Rectangle(150, 40, 30, 30) };
-            CScenario s = Page(sizes, "CC", "CHAR");
+            CScenario s = TestPage.Labelled(sizes, "CC", "CHAR");
             CFeaturesComparator comparator = new CFeaturesComparator(5);
             comparator.Comparators[0].a0a1.MaxDistance = comparator.Comparators[0].b0b1.MaxDistance = 2;
             comparator.Comparators[1].a0a1.MaxDistance = comparator.Comparators[1].b0b1.MaxDistance = 2;
@@ -263,7 +252,7 @@ namespace AgoraTests
         public void FusionOfLevelOneRunsWhenApplied()
         {
             Rectangle[] four = { new Rectangle(10, 10, 6, 10), new Rectangle(20, 10, 6, 10), new Rectangle(80, 10, 6, 10), new Rectangle(90, 10, 6, 10) };
-            CScenario s = Page(four, "CC", "WORD");
+            CScenario s = TestPage.Labelled(four, "CC", "WORD");
             CFeaturesComparator[][] gg = CFeaturesComparator.BuildMatrix(2, 5);
             gg[0][1].Comparators[0].b0a1.SignedDistance = true;
             gg[0][1].Comparators[0].b0a1.MaxDistance = -5;

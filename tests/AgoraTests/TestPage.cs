@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using Agora.Model.ImageAnalysis;
+using Agora.Model.OperatorMisc;
 using Agora.Model.Project;
 using Agora.Model.Utils;
 
@@ -54,6 +55,20 @@ namespace AgoraTests
             CScenario scenario = new CScenario();
             scenario.Init(Write(NewFolder(), "page.png", width, height, shapes));
             return scenario;
+        }
+
+        /// <summary>
+        /// A 200x100 page holding the rectangles, the labels created and its CC found.
+        /// </summary>
+        public static CScenario Labelled(Rectangle[] shapes, params string[] labels)
+        {
+            CScenario s = Scenario(200, 100, shapes);
+            foreach (string label in labels)
+            {
+                Add(s, new CCreateLabel(label));
+            }
+            Add(s, new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false));
+            return s;
         }
 
         public static void Add(CScenario scenario, params CStepOperator[] ops)
