@@ -58,12 +58,9 @@ namespace AgoraTests
             dir = TestPage.NewFolder();
             Rectangle[] letters = Line(20, 20, 3, 2).Concat(Line(20, 40, 4)).Concat(Line(100, 150, 2, 3)).ToArray();
             TestPage.Write(Path.Combine(dir, "pages"), "page.png", 200, 200, letters);
-            CProject project = new CProject();
-            project.SetDirectory(dir);
-            project.SetImagesSubDirectory("pages");
-            project.SetCurrentImage(0);
+            CProject project = TestPage.Project(dir);
             TestPage.Add(project.Scenario, new CCreateLabel("CC"), new CCreateLabel("WORD"), new CCreateLabel("LINE"), new CCreateLabel("BLOCK"),
-                new CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false),
+                TestPage.FindCC(),
                 Fusion("CC", "WORD", 0, 8), Fusion("WORD", "LINE", 0, 20), Fusion("LINE", "BLOCK", 1, 15),
                 new CExportResults(new List<string> { "BLOCK" }, new List<string> { "LINE" }, new List<string> { "WORD" }, new List<string> { "CC" },
                     new List<string>(), thumbnails, false, false));

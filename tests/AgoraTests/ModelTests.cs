@@ -89,7 +89,7 @@ namespace AgoraTests
         public void FindCCFindsEachShapeWithItsBox(bool sauvola)
         {
             CScenario s = TestPage.Scenario(200, 100, Sizes);
-            TestPage.Add(s, new CCreateLabel("CC"), new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, sauvola, 1, 1, false));
+            TestPage.Add(s, new CCreateLabel("CC"), TestPage.FindCC(sauvola));
 
             List<CEOC> ccs = TestPage.Elements(s.Analysis, "CC");
             Assert.Equal(Boxes(ccs), Sizes.OrderBy(r => r.X).ToList());

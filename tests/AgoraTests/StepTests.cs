@@ -185,12 +185,8 @@ namespace AgoraTests
             string dir = TestPage.NewFolder();
             TestPage.Write(Path.Combine(dir, "pages"), "a.png", 100, 50, new Rectangle(10, 10, 5, 5));
             TestPage.Write(Path.Combine(dir, "pages"), "b.png", 100, 50, new Rectangle(10, 10, 5, 5), new Rectangle(50, 10, 5, 5));
-            CProject project = new CProject();
-            project.SetDirectory(dir);
-            project.SetImagesSubDirectory("pages");
-            project.ImageFilenames.Sort();
-            project.SetCurrentImage(0);
-            TestPage.Add(project.Scenario, new CCreateLabel("CC"), new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false),
+            CProject project = TestPage.Project(dir);
+            TestPage.Add(project.Scenario, new CCreateLabel("CC"), TestPage.FindCC(),
                 new CExportResults(new List<string>(), new List<string>(), new List<string>(), new List<string>(), new List<string> { "CC" }, false, false, false));
 
             project.Apply();
@@ -206,14 +202,11 @@ namespace AgoraTests
         {
             string dir = TestPage.NewFolder();
             TestPage.Write(Path.Combine(dir, "pages"), "a.png", 200, 100, new Rectangle(10, 10, 6, 10), new Rectangle(20, 10, 6, 10), new Rectangle(60, 10, 6, 10), new Rectangle(150, 60, 20, 20));
-            CProject project = new CProject();
-            project.SetDirectory(dir);
-            project.SetImagesSubDirectory("pages");
-            project.SetCurrentImage(0);
+            CProject project = TestPage.Project(dir);
             CFeatureMode[] modes = CFeatureMode.BuildArray(5);
             modes[1] = new CFeatureMode(CFeatureMode.SetFeatureMode.AverageAll, CFeatureMode.SetFeatureMode.AverageAll);
             TestPage.Add(project.Scenario, new CCreateLabel("CC"), new CCreateLabel("WORD"), new CCreateLabel("PAIR"), new CCreateLabel("BIG"), new CCreateLabel("TMP"),
-                new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false), Wrap("WORD"),
+                TestPage.FindCC(), Wrap("WORD"),
                 new CSetFeatures("DOCUMENT", "WORD", modes, true),
                 new CEuclidianSpacing("DOCUMENT", "WORD", "WORD", "PAIR", true, CEuclidianSpacing.SpacingType.Maximum, 10, 3, 10, 3, false),
                 new CDelete("DOCUMENT", "WORD", false, true),

@@ -58,6 +58,27 @@ namespace AgoraTests
         }
 
         /// <summary>
+        /// FindCC of CC under DOCUMENT, with the fixed threshold or Sauvola's.
+        /// </summary>
+        public static Agora.Model.OperatorLevel1.CFindCC FindCC(bool sauvola = false)
+        {
+            return new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, sauvola, 1, 1, false);
+        }
+
+        /// <summary>
+        /// A project in dir on the images of its pages folder, in name order, the first current.
+        /// </summary>
+        public static CProject Project(string dir)
+        {
+            CProject project = new CProject();
+            project.SetDirectory(dir);
+            project.SetImagesSubDirectory("pages");
+            project.ImageFilenames.Sort();
+            project.SetCurrentImage(0);
+            return project;
+        }
+
+        /// <summary>
         /// A 200x100 page holding the rectangles, the labels created and its CC found.
         /// </summary>
         public static CScenario Labelled(Rectangle[] shapes, params string[] labels)
@@ -67,7 +88,7 @@ namespace AgoraTests
             {
                 Add(s, new CCreateLabel(label));
             }
-            Add(s, new Agora.Model.OperatorLevel1.CFindCC("DOCUMENT", "CC", 150, 12, 0.5f, 128, false, 1, 1, false));
+            Add(s, FindCC());
             return s;
         }
 
