@@ -79,9 +79,9 @@ namespace GUI
                 // Appending rebuilds the whole text, so each call costs more as the log grows.
                 _target.Text += msg;
 
-                // Selects the last character and scrolls to it so the newest output stays visible.
-                // With an empty message on an empty box this becomes -1 and throws.
-                _target.SelectionStart = _target.Text.Length - 1;
+                // Selects the last character and scrolls to it so the newest output stays visible;
+                // an empty box selects from its start.
+                _target.SelectionStart = Math.Max(0, _target.Text.Length - 1);
                 _target.SelectionLength = 1;
                 _target.ScrollToCaret();
             }

@@ -78,10 +78,15 @@ namespace AgoraTests
                 Assert.Equal("DOCUMENT", dlg.Operator.EOCTypeNewEOC);
                 Assert.Equal(CEuclidianSpacing.SpacingType.Maximum, dlg.Operator.Type);
 
-                Find<TextBox>(dlg, "tbHorizontalXSpacing").Text = "20";
+                TextBox spacing = Find<TextBox>(dlg, "tbHorizontalXSpacing");
+                spacing.Text = "";
+                Assert.Equal("", spacing.Text);
+                spacing.Text = "20";
+                Find<CheckBox>(dlg, "cbxReplace").Checked = true;
                 Find<Button>(dlg, "buttonOK").PerformClick();
                 Assert.Equal(DialogResult.OK, dlg.DialogResult);
                 Assert.Equal(20, dlg.Operator.XSpacing);
+                Assert.True(dlg.Operator.Replace);
             }
             finally
             {

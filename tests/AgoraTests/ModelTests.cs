@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using Agora.Model.ImageAnalysis;
@@ -9,6 +10,7 @@ using Agora.Model.OperatorLevel2;
 using Agora.Model.OperatorMisc;
 using Agora.Model.Project;
 using Agora.Model.Utils;
+using MathNet.Numerics.LinearAlgebra;
 using Xunit;
 
 namespace AgoraTests
@@ -96,6 +98,30 @@ namespace AgoraTests
             CEOC first = ccs.First(c => c.BoundingBox.X == 20);
             Assert.Equal(new double[] { 20, 5 }, first.Features.a.Take(2));
             Assert.Equal(new double[] { 30, 15 }, first.Features.b.Take(2));
+        }
+
+        [Fact]
+        public void FindCCOnAPageWithoutInkAndAfterOtherSettings()
+        {
+            Assert.Equal(0, TestPage.Count(TestPage.Labelled(new Rectangle[0], "CC").Analysis, "CC"));
+
+            // Grey 130 is ink under a threshold of 140 only; (120, 8) and (140, 252) share no
+            // cached image.
+            string path = Path.Combine(TestPage.NewFolder(), "grey.png");
+            using (Bitmap image = new Bitmap(60, 40, PixelFormat.Format32bppArgb))
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(new SolidBrush(Color.FromArgb(130, 130, 130)), 10, 10, 20, 10);
+                image.Save(path, ImageFormat.Png);
+            }
+            foreach (int[] settings in new[] { new[] { 120, 8, 0 }, new[] { 140, 252, 1 } })
+            {
+                CScenario s = new CScenario();
+                s.Init(path);
+                TestPage.Add(s, new CCreateLabel("CC"), new CFindCC("DOCUMENT", "CC", settings[0], settings[1], 0.5f, 128, false, 1, 1, false));
+                Assert.Equal(settings[2], TestPage.Count(s.Analysis, "CC"));
+            }
         }
 
         [Fact]
@@ -224,6 +250,78 @@ namespace AgoraTests
         #region Rules
 
         [Fact]
+        public void RangeMapOfABoxIsReadInPageCoordinates()
+        {
+            // A bar at x = 20, 21: its columns hold no white run, the others the whole height.
+            CScenario s = TestPage.Scenario(40, 20, new Rectangle(20, 0, 2, 20));
+            CEOC box = new CEOC(s.Analysis.Graph.GetRoot().GetImage(), new Rectangle(10, 0, 20, 20), null);
+            box.SetDimensions(new[] { CDimensionType.RANGEMAP_X });
+
+            CDimension map = box.Dimensions[0];
+            Assert.Equal(GLOBALDATA.RANGEMAP_NORMALIZE_MIN, map.GetCoordinate(new Vector(new double[] { 20, 5 })));
+            Assert.Equal(GLOBALDATA.RANGEMAP_NORMALIZE_MAX, map.GetCoordinate(new Vector(new double[] { 29, 5 })));
+            Assert.True(double.IsNaN(map.GetCoordinate(new Vector(new double[] { 35, 5 }))));
+        }
+
+        [Fact]
+        public void RemovedElementKeepsItsOwnDimensions()
+        {
+            CEOC parent = new CEOC(new CEOCType(1, "DOCUMENT"));
+            CEOC child = new CEOC(null, new Rectangle(10, 20, 5, 6), new CEOCType(2, "CC"));
+            child.SetDimensions(new[] { CDimensionType.EUCLIDIAN_X, CDimensionType.EUCLIDIAN_Y });
+            parent.AddChild(child);
+            parent.RemoveChild(child);
+
+            child.Measure(CEOCType.EOCCC);
+            Assert.Equal(new double[] { 10, 20 }, child.Features.a);
+        }
+
+        [Fact]
+        public void BestTransformationFindsARotation()
+        {
+            List<Vector> x = new List<Vector>();
+            List<Vector> y = new List<Vector>();
+            foreach (double[] p in new[] { new double[] { 1, 0, 0 }, new double[] { 0, 2, 0 }, new double[] { -1, 0, 1 }, new double[] { 0, -3, 2 }, new double[] { 2, 1, -1 } })
+            {
+                x.Add(new Vector(p));
+                // A quarter turn about Z, then a shift.
+                y.Add(new Vector(new double[] { -p[1] + 5, p[0] + 7, p[2] - 1 }));
+            }
+            CLinearTransformation t = new CLinearTransformation();
+            t.ComputeBestTransformation(x, y, true, true, true);
+
+            List<Vector> mapped = t.TransformPoints(x);
+            for (int i = 0; i < x.Count; i++)
+            {
+                Assert.Equal(y[i].CopyToArray(), mapped[i].CopyToArray(), new DoubleComparer());
+            }
+        }
+
+        private class DoubleComparer : IEqualityComparer<double>
+        {
+            public bool Equals(double a, double b) { return System.Math.Abs(a - b) < 1e-6; }
+            public int GetHashCode(double a) { return 0; }
+        }
+
+        [Fact]
+        public void CloneOfAnIndexedImageKeepsItsPalette()
+        {
+            Bitmap source = new Bitmap(4, 4, PixelFormat.Format8bppIndexed);
+            ColorPalette palette = source.Palette;
+            for (int i = 0; i < palette.Entries.Length; i++)
+            {
+                palette.Entries[i] = Color.FromArgb(255 - i, 255 - i, 255 - i);
+            }
+            source.Palette = palette;
+            FastBitmap fast = new FastBitmap(source);
+            fast.LockImage();
+            Bitmap clone = fast.Clone(1, 1, 2, 2);
+            fast.UnlockImage();
+
+            Assert.Equal(source.Palette.Entries.Select(c => c.ToArgb()), clone.Palette.Entries.Select(c => c.ToArgb()));
+        }
+
+        [Fact]
         public void DistanceLimitsAreSignedOrUnsigned()
         {
             CFeatures f0 = new CFeatures(new double[] { 10 }, new double[] { 20 });
@@ -299,6 +397,16 @@ namespace AgoraTests
 
             Assert.Contains(TestPage.Elements(without.Analysis, "PAIR")[0].Childs, c => c.BoundingBox == far);
             Assert.Equal(new Rectangle(10, 20, 16, 10), TestPage.Elements(with.Analysis, "PAIR")[0].BoundingBox);
+
+            // An element taken out of the map and put back.
+            CEOC root = TestPage.Labelled(shapes, "CC").Analysis.Graph.GetRoot();
+            CNeighbourMap map = new CNeighbourMap(5);
+            map.Builds(root, neighbourhood);
+            CEOC first = root.Childs.Single(c => c.BoundingBox.X == 10);
+            map.RemoveNode(first);
+            Assert.Empty(map.GetNeighbors(first));
+            map.AddNode(first);
+            Assert.Equal(new[] { shapes[2] }, map.GetNeighbors(first).Select(c => c.BoundingBox));
         }
 
         #endregion

@@ -226,6 +226,30 @@ namespace AgoraTests
         }
 
         [Fact]
+        public void ProjectLoadsWithoutACurrentImage()
+        {
+            string dir = TestPage.NewFolder();
+            TestPage.Write(Path.Combine(dir, "pages"), "a.png", 50, 50);
+            TestPage.Write(Path.Combine(dir, "pages"), "b.png", 50, 50);
+            CProject project = TestPage.Project(dir);
+            TestPage.Add(project.Scenario, new CCreateLabel("CC"));
+            project.ScenarioSave("scenario.xml");
+            project.SetCurrentImage(1);
+            project.Save(Path.Combine(dir, "lost.xml"));
+            project.CurrentImageNum = -1;
+            project.Save(Path.Combine(dir, "none.xml"));
+            File.Delete(Path.Combine(dir, "pages", "b.png"));
+
+            foreach (string name in new[] { "lost.xml", "none.xml" })
+            {
+                CProject loaded = CProject.Load(Path.Combine(dir, name));
+                Assert.Equal(-1, loaded.CurrentImageNum);
+                Assert.Single(loaded.Scenario.Steps);
+                Assert.Null(loaded.Scenario.Analysis);
+            }
+        }
+
+        [Fact]
         public void ClassifyOfLevelOneRunsWhenApplied()
         {
             Rectangle[] sizes = { new Rectangle(20, 5, 11, 11), new Rectangle(100, 50, 10, 10), new Rectangle(60, 40, 5, 5), new Rectangle(150, 40, 30, 30) };
@@ -252,7 +276,7 @@ namespace AgoraTests
             Agora.Model.OperatorLevel1.CFusion fusion = new Agora.Model.OperatorLevel1.CFusion("DOCUMENT", new[] { "CC", "CC" }, "WORD", CFeatures.BuildArray(2, 5),
                 new double[][] { new double[5] }, CFeaturesComparator.BuildArray(2, 5), gg, null, CFeatureMode.BuildArray(5), true);
 
-            fusion.Apply(s.Analysis);
+            Assert.True(fusion.Apply(s.Analysis));
 
             Assert.Equal(new[] { new Rectangle(10, 10, 16, 10), new Rectangle(80, 10, 16, 10) }, TestPage.Elements(s.Analysis, "WORD").Select(w => w.BoundingBox).OrderBy(r => r.X));
         }

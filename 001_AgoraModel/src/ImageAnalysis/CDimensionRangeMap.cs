@@ -37,6 +37,8 @@ namespace Agora.Model.ImageAnalysis
         private byte[,]  _Map;
         private int      _XLength;
         private int      _YLength;
+        private int      _XOrigin;
+        private int      _YOrigin;
 
         public double Min;
         public double Max;
@@ -79,9 +81,9 @@ namespace Agora.Model.ImageAnalysis
             Trace.WriteLine("Computing min/max OK.");
             Trace.WriteLine("Normalisation between " + minValue.ToString() + " and " + maxValue.ToString() + " ...");
             // a is the slope, and b is chosen so that min maps to minValue and max maps to
-            // maxValue.
-            double a = (maxValue - minValue) / Convert.ToDouble(max - min);
-            double b = (minValue * Convert.ToDouble(max) - maxValue * Convert.ToDouble(min)) / Convert.ToDouble(max - min);
+            // maxValue. A region whose values are all equal maps to minValue.
+            double a = (max == min) ? 0 : (maxValue - minValue) / Convert.ToDouble(max - min);
+            double b = (max == min) ? minValue : (minValue * Convert.ToDouble(max) - maxValue * Convert.ToDouble(min)) / Convert.ToDouble(max - min);
             for (int y = ymin ; y <= ymax ; ++y)
             {
                 for (int x = xmin ; x <= xmax ; ++x)
@@ -152,8 +154,8 @@ namespace Agora.Model.ImageAnalysis
             {
                 for (y = 0 ; y <= ymax ; ++y)
                 {
-                    // step 1: load first column
-                    uint prev = map[0, y];
+                    // step 1: start from an empty sum
+                    uint prev = 0;
                     for (x = 0 ; x <= xmax ; ++x)
                     {
                         var cur = map[x, y];
@@ -166,8 +168,8 @@ namespace Agora.Model.ImageAnalysis
             {
                 for (x = 0 ; x <= xmax ; ++x)
                 {
-                    // step 1: load first row
-                    uint prev = map[x, 0];
+                    // step 1: start from an empty sum
+                    uint prev = 0;
                     for (y = 0 ; y <= ymax ; ++y)
                     {
                         var cur = map[x, y];
@@ -252,6 +254,7 @@ namespace Agora.Model.ImageAnalysis
                 }
             }
             fastTmp.UnlockImage();
+            tmp.Dispose();
             Trace.WriteLine("Extract white pixels OK.");
         }
         private void ComputeMap(CEOC eoc)
@@ -259,11 +262,14 @@ namespace Agora.Model.ImageAnalysis
             // The reflected class name prefixes both the trace category and the cache file name.
             string name = (new StackTrace()).GetFrame(0).GetMethod().ReflectedType.Name;
             Trace.WriteLine(Type.ToString()+"...", name);
-            int xmin =  eoc.BoundingBox.Left;
-            // Right and Bottom are exclusive, so the loops use inclusive bounds one less.
-            int xmax =  eoc.BoundingBox.Right - 1;
-            int ymin =  eoc.BoundingBox.Top;
-            int ymax =  eoc.BoundingBox.Bottom - 1;
+            // The map covers the box alone, so the loops run over coordinates relative to its
+            // top left corner, and GetCoordinate takes that corner off page coordinates.
+            int xmin =  0;
+            int xmax =  eoc.BoundingBox.Width - 1;
+            int ymin =  0;
+            int ymax =  eoc.BoundingBox.Height - 1;
+            _XOrigin = eoc.BoundingBox.Left;
+            _YOrigin = eoc.BoundingBox.Top;
             _XLength = eoc.BoundingBox.Width;
             _YLength = eoc.BoundingBox.Height;
             _Map = new byte[_XLength, _YLength];
@@ -279,9 +285,10 @@ namespace Agora.Model.ImageAnalysis
             tmp0.UnlockImage();
             tmp0 = null;
             Guid uuid = new Guid(tmp0hash);
-            // The cache key combines the class name, the dimension type and the image hash. Two
-            // maps of different types for the same image therefore get separate entries.
-            string fileName = name + "." + Type.ToString() + "." + uuid.ToString();
+            // The cache key combines the class name, the dimension type, the image hash and the
+            // box. Two maps of different types or boxes for the same image therefore get separate
+            // entries.
+            string fileName = name + "." + Type.ToString() + "." + uuid.ToString() + "." + eoc.BoundingBox.ToString();
             if (CImageAnalysis.Cache.Exist(fileName) == false)
             {
                 //
@@ -309,6 +316,7 @@ namespace Agora.Model.ImageAnalysis
                 // BT709 weights produce an 8bpp greyscale image, which ContrastStretch and
                 // Threshold then process in place.
                 tmp = grayscale.Apply(region);
+                region.Dispose();
                 Trace.WriteLine("Grayscale OK.");
                 //
                 // stretch contrast
@@ -346,6 +354,7 @@ namespace Agora.Model.ImageAnalysis
                 Trace.WriteLine("Compute range map...");
                 bool[,]    whitePixel = new bool[_XLength, _YLength];
                 ExtractWhitePixels(tmp2, whitePixel, xmin, xmax, ymin, ymax);
+                tmp2.Dispose();
                 // For any other Type, map stays all zeros.
                 switch (Type)
                 {
@@ -382,6 +391,7 @@ namespace Agora.Model.ImageAnalysis
                 }
                 tmp1.UnlockImage();
                 CImageAnalysis.Cache.StoreInCache(fileName, mapImage);
+                mapImage.Dispose();
                 Trace.WriteLine("Compute map image for cache storing OK.");
                 Trace.WriteLine("Garbage collect to free huge temporary memory...");
                 map = null;
@@ -412,6 +422,7 @@ namespace Agora.Model.ImageAnalysis
                     }
                 }
                 tmp1.UnlockImage();
+                mapImage.Dispose();
                 // The cached image holds 0..255, so it is rescaled to Min..Max just as a freshly
                 // computed map would be.
                 this.Normalize(map, this.Min, this.Max, xmin, xmax, ymin, ymax);
@@ -432,13 +443,13 @@ namespace Agora.Model.ImageAnalysis
             this.ComputeMap(eoc);
         }
         /// <summary>
-        /// properties[0] and properties[1] are read as x and y and truncated toward zero. Points
-        /// outside the map return NaN instead of throwing.
+        /// properties[0] and properties[1] are read as page x and y and truncated toward zero.
+        /// Points outside the map's box return NaN instead of throwing.
         /// </summary>
         public override double GetCoordinate(MathNet.Numerics.LinearAlgebra.Vector properties)
         {
-            int x = Convert.ToInt32(Math.Truncate(properties[0]));
-            int y = Convert.ToInt32(Math.Truncate(properties[1]));
+            int x = Convert.ToInt32(Math.Truncate(properties[0])) - _XOrigin;
+            int y = Convert.ToInt32(Math.Truncate(properties[1])) - _YOrigin;
             if (x >= 0 && x < _XLength && y >= 0 && y < _YLength)
             {
                 var c = _Map[x, y];

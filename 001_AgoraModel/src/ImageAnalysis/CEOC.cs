@@ -232,9 +232,7 @@ namespace Agora.Model.ImageAnalysis
         public void RemoveChild(LinkedListNode<CEOC> child)
         {
             this._Childs.Remove(child);
-            // A detached element drops its own dimensions so GetDimensions no longer resolves
-            // through an old setting.
-            child.Value._Dimensions = null;
+            // A detached element keeps its own dimensions; it no longer inherits its parent's.
             child.Value._Parent = null;
         }
 

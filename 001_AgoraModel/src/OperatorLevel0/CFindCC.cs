@@ -29,8 +29,9 @@ namespace Agora.Model.OperatorLevel0
 
         public override int GetHashCode()
         {
-            return BinarizationBasicThreshold.GetHashCode() ^ BinarizationSauvolaThresholdWindow.GetHashCode() ^ BinarizationSauvolaThresholdKValue.GetHashCode() ^ BinarizationSauvolaThresholdRValue.GetHashCode() ^
-                BinarizationUseSauvola.GetHashCode() ^ RangeMapLookX.GetHashCode() ^ RangeMapLookY.GetHashCode() ^ ExtendedBoundingBox.GetHashCode();
+            // Each value is weighted by its place, so changes to two settings cannot cancel out.
+            return ((((((BinarizationBasicThreshold.GetHashCode() * 31 + BinarizationSauvolaThresholdWindow.GetHashCode()) * 31 + BinarizationSauvolaThresholdKValue.GetHashCode()) * 31 + BinarizationSauvolaThresholdRValue.GetHashCode()) * 31 +
+                BinarizationUseSauvola.GetHashCode()) * 31 + RangeMapLookX.GetHashCode()) * 31 + RangeMapLookY.GetHashCode()) * 31 + ExtendedBoundingBox.GetHashCode();
         }
 
         public override void Expand(CEOC eoc)
@@ -55,6 +56,7 @@ namespace Agora.Model.OperatorLevel0
                 Bitmap before = eoc.GetImage().Clone(eoc.BoundingBox, eoc.GetImage().PixelFormat);
                 Trace.WriteLine("Grayscale...");
                 nsrc = AForge.Imaging.Filters.Grayscale.CommonAlgorithms.BT709.Apply(before);
+                before.Dispose();
                 Trace.WriteLine("Grayscale OK.");
 
                 Bitmap fImage = nsrc;

@@ -264,14 +264,14 @@ namespace Agora.Model.OperatorLevel1
                                       null
                                     );
 
-          // Its return value replaces result, so Apply can report false after a fusion succeeded
-          // if the delete changed nothing.
+          // Its return value is added to result, so a delete that changes nothing still leaves
+          // the fusion's success.
           op = new COperatorDelete(Pattern, false);
           op.FeatureModes = null;
           op.PairingEvaluator = null;
           op.EnableNeighbourhood = false;
 
-          result = op.Apply(analysis.Graph.GetRoot());
+          result |= op.Apply(analysis.Graph.GetRoot());
         }
       }
 
@@ -313,6 +313,7 @@ namespace Agora.Model.OperatorLevel1
       string strGGComparators = "{";
       for (int i = 0; i < GraphGraphComparators.Length; i++)
       {
+        strGGComparators += "{";
         for (int j = 0; j < GraphGraphComparators[i].Length; j++)
         {
           CFeaturesComparator comp = GraphGraphComparators[i][j];

@@ -267,7 +267,7 @@ namespace Agora.Model.OperatorLevel1
                 ","+msgEval+
                 ",Neighbouroud="+msgNeighbouroud+
                 ",Modes="+msgModes+
-                "Loop="+Loop.ToString()+
+                ",Loop="+Loop.ToString()+
                 "";
         }
 

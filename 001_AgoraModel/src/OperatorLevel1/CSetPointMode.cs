@@ -68,8 +68,8 @@ namespace Agora.Model.OperatorLevel1
     {
       string name = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
       Trace.WriteLine(
-                      "SetPoint mode " +
-                      Modes.ToString() +
+                      "SetPoint mode {" +
+                      string.Join<CFeatureMode>(",", Modes) + "}" +
                       "...",
                       name
                      );
@@ -101,7 +101,7 @@ namespace Agora.Model.OperatorLevel1
       return "SetPointMode" +
              ":Parent=" + EOCTypeParent +
              ",Child=" + EOCTypeChild +
-             ",Mode=" + Modes.ToString();
+             ",Mode={" + string.Join<CFeatureMode>(",", Modes) + "}";
     }
   }
 }

@@ -124,10 +124,10 @@ namespace Agora.Model.OperatorLevel3
 
         public CEuclidianSpacing(string eocTypeParent, string eocTypeChild0, string eocTypeChild1, string eocTypeNewEOC, bool horizontal, SpacingType type, double xSpacing, double xTolerance, double yspacing, double yTolerance, bool replace)
 	    {
-            EOCTypeParent = String.Copy(eocTypeParent);
-            EOCTypeChild0 = String.Copy(eocTypeChild0);
-            EOCTypeChild1 = String.Copy(eocTypeChild1);
-            EOCTypeNewEOC = String.Copy(eocTypeNewEOC);
+            EOCTypeParent = eocTypeParent;
+            EOCTypeChild0 = eocTypeChild0;
+            EOCTypeChild1 = eocTypeChild1;
+            EOCTypeNewEOC = eocTypeNewEOC;
             Horizontal = horizontal;
             Type = type;
             XSpacing = xSpacing;
@@ -252,13 +252,21 @@ namespace Agora.Model.OperatorLevel3
             CInsert insertOp = new CInsert(EOCTypeParent, new string[] { EOCTypeChild0, EOCTypeChild1 }, EOCTypeNewEOC,
                 new CFeatures[] { new CFeatures(new double[nbDim], new double[nbDim]), 
                                   new CFeatures(new double[nbDim], new double[nbDim]) },
-                new CPairingEvaluator(false, false, false, new double[][] { new double[nbDim] }, 
+                new CPairingEvaluator(false, false, false, projection, 
                     null, null, compMatrix),
                 null, CFeatureMode.BuildArray(nbDim), true);
 
             // The result reflects only the insertion; changes made by the feature phase are not
             // reported.
             changed = insertOp.Apply(analysis);
+
+            // With Replace, each new element takes the place of its children, whose own children
+            // move up into it.
+            if (Replace)
+            {
+                new CDelete(EOCTypeNewEOC, EOCTypeChild0, false, true).Apply(analysis);
+                new CDelete(EOCTypeNewEOC, EOCTypeChild1, false, true).Apply(analysis);
+            }
 
             Trace.Unindent();
             Trace.WriteLine("Phase 2 : OK.", tts);

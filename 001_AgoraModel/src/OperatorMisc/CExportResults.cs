@@ -233,26 +233,26 @@ namespace Agora.Model.OperatorMisc
             _AltoImageBasename = _AltoImageID + ".png";
             _AltoImageFilename = Path.Combine(GLOBALDATA.ProjectDirectory, Path.Combine("images", _AltoImageBasename));
 
-            // An existing numbered image is deleted and rewritten from the current image. Any
-            // failure is swallowed and the result stays true, so the old file may be gone or left
-            // unchanged.
+            // An existing numbered image is deleted and rewritten from the current image. A
+            // failure makes the result false, since the old file may be gone or left unchanged.
             if (System.IO.File.Exists(_AltoImageFilename))
             {
                 try
                 {
                     System.IO.File.Delete(_AltoImageFilename);
-                    Bitmap renamedSrc = new Bitmap(GLOBALDATA.CurrentImageFilename);
-                    renamedSrc.Save(_AltoImageFilename, ImageFormat.Png);
+                    using (Bitmap renamedSrc = new Bitmap(GLOBALDATA.CurrentImageFilename))
+                        renamedSrc.Save(_AltoImageFilename, ImageFormat.Png);
                 }
                 catch (Exception)
                 {
                     // application is probably already open, cannot re-create...
+                    res = false;
                 }
             }
             else
             {
-                Bitmap renamedSrc = new Bitmap(GLOBALDATA.CurrentImageFilename);
-                renamedSrc.Save(_AltoImageFilename, ImageFormat.Png);
+                using (Bitmap renamedSrc = new Bitmap(GLOBALDATA.CurrentImageFilename))
+                    renamedSrc.Save(_AltoImageFilename, ImageFormat.Png);
             }
 
             return res;
@@ -644,8 +644,9 @@ namespace Agora.Model.OperatorMisc
             if (srcFilename != _SrcImageFilename)
             {
                 _SrcImageFilename = new String(srcFilename.ToCharArray());
-                _SrcImage = new Bitmap(_SrcImageFilename);
-                _SrcImage = _SrcImage.Clone(new Rectangle(0, 0, _SrcImage.Width, _SrcImage.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                if (_SrcImage != null) _SrcImage.Dispose();
+                using (Bitmap loaded = new Bitmap(_SrcImageFilename))
+                    _SrcImage = loaded.Clone(new Rectangle(0, 0, loaded.Width, loaded.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             }
             
             // The crop uses the region's rectangle directly, without clamping it to the image
@@ -658,6 +659,7 @@ namespace Agora.Model.OperatorMisc
             // The saved format follows the same flag that chooses the extension in
             // BuildThumbnailFilename, so names and contents match.
             thumb.Save(dstFilename, _AltoThumbnailsJPEGFormat ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Png);
+            thumb.Dispose();
         }
 
         private void saveJpeg(string path, Bitmap img, long quality)

@@ -120,8 +120,14 @@ namespace Agora.Model.Project
         {
             XmlSerializer serializer = new XmlSerializer(typeof(CProject));
             System.IO.StreamWriter file = new System.IO.StreamWriter(filename);
-            serializer.Serialize(file, this);
-            file.Close();
+            try
+            {
+                serializer.Serialize(file, this);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
 
@@ -134,20 +140,29 @@ namespace Agora.Model.Project
 
             XmlSerializer deserializer = new XmlSerializer(typeof(CProject));
             StreamReader file = new StreamReader(filename);
-            project = (CProject)deserializer.Deserialize(file);
-            file.Close();
+            try
+            {
+                project = (CProject)deserializer.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             // Order matters: the directory must be set before scanning images, and the image list
             // must exist before the current index is used.
             project.SetDirectory(System.IO.Path.GetDirectoryName(filename));
             project.SetImagesSubDirectory(project.ImagesSubDirectory);
-            // Throws if the saved index is -1 or past the end of the rescanned list, such as when
-            // images were removed.
-            project.SetCurrentImage(project.ImageFilenames[project.CurrentImageNum]);
+            // A saved index of -1, or one past the end of the rescanned list (images removed since),
+            // leaves the project with no current image.
+            if (project.CurrentImageNum >= 0 && project.CurrentImageNum < project.ImageFilenames.Count)
+                project.SetCurrentImage(project.ImageFilenames[project.CurrentImageNum]);
+            else
+                project.CurrentImageNum = -1;
 
 
             // Only the scenario's file name is stored; it is resolved against the project
-            // directory.
+            // directory, and applied once there is a current image.
             project.ScenarioLoad(project.ScenarioFilename);
 
 
@@ -244,7 +259,7 @@ namespace Agora.Model.Project
 
         /// <summary>
         /// Any folder part of the argument is dropped; a missing file leaves the current scenario
-        /// in place.
+        /// in place. The loaded scenario is applied to the current image, if there is one.
         /// </summary>
         public void ScenarioLoad(string filename)
         {
@@ -254,8 +269,11 @@ namespace Agora.Model.Project
                 {
                     _ScenarioFilename = cleanfilename;
                     _Scenario = CScenario.Load(imagesfile);
-                    ScenarioInit();
-                    ScenarioApply(); // On veut le charger en même temps.
+                    if (_CurrentImageNum >= 0)
+                    {
+                        ScenarioInit();
+                        ScenarioApply(); // On veut le charger en même temps.
+                    }
                }
         }
 

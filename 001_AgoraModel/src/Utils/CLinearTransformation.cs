@@ -125,8 +125,9 @@ namespace Agora.Model.Utils
                         SingularValueDecomposition svd = mat1.SingularValueDecomposition;
                         Matrix U = svd.LeftSingularVectors;
                         Matrix V = svd.RightSingularVectors;
-                        // Rotation is taken as U·V from the SVD of the cross-covariance. The scale
+                        // Rotation is taken as U·Vt from the SVD of the cross-covariance. The scale
                         // is trace(S)/trace(mat2).
+                        V.Transpose();
                         this.A = U.Multiply(V);
                         this.A.Multiply(svd.S.Trace() / mat2.Trace());
                     }

@@ -44,9 +44,9 @@ namespace Agora.Model.Utils
         {
             if (this._IntervalNumber.ContainsKey(eoc))
             {
-                // Only the bucket set is updated; the index entry stays, so calling Add again for
-                // the same element throws on the dictionary insert.
+                // The index entry goes with it, so the element can be added again.
                 this._Intervals[this._IntervalNumber[eoc]].Remove(eoc);
+                this._IntervalNumber.Remove(eoc);
             }
         }
 

@@ -144,12 +144,15 @@ namespace Agora.Model.Utils
         }
 
         /// <summary>
-        /// The target is created in the source's pixel format, so the rows copy byte for byte; the
-        /// rectangle is not checked against the source bounds.
+        /// The target is created in the source's pixel format, and an indexed one takes the
+        /// source's palette, so the rows copy byte for byte; the rectangle is not checked against
+        /// the source bounds.
         /// </summary>
         public unsafe Bitmap Clone(int startX, int startY, int lengthX, int lengthY)
         {
             Bitmap targetBitmap = new Bitmap(lengthX, lengthY, _WorkingBitmap.PixelFormat);
+            if (_WorkingBitmap.PixelFormat == PixelFormat.Format8bppIndexed)
+                targetBitmap.Palette = _WorkingBitmap.Palette;
             FastBitmap target = new FastBitmap(targetBitmap);
 
             target.LockImage();

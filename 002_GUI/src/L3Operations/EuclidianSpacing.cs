@@ -111,6 +111,7 @@ namespace GUI.L3Operations
             this.cbxReplace.TabIndex = 32;
             this.cbxReplace.Text = "Replace child";
             this.cbxReplace.UseVisualStyleBackColor = true;
+            this.cbxReplace.CheckedChanged += new System.EventHandler(this.cbxReplace_CheckedChanged);
             // 
             // cbNewEOCLabel
             // 
@@ -789,6 +790,14 @@ namespace GUI.L3Operations
         }
 
         /// <summary>
+        /// Update the operator with the Replace check box.
+        /// </summary>
+        private void cbxReplace_CheckedChanged(object sender, EventArgs e)
+        {
+            this.Operator.Replace = cbxReplace.Checked;
+        }
+
+        /// <summary>
         /// Update the operator with the selected label.
         /// </summary>
         private void cbNewEOCLabel_SelectedIndexChanged(object sender, EventArgs e)
@@ -835,11 +844,9 @@ namespace GUI.L3Operations
         /// </summary>
         private void tbXSpacing_TextChanged(object sender, EventArgs e)
         {
-            // Writing the value back through SetControlsValues normalises the text. Once the box
-            // holds the value's own ToString, assigning the same string raises no further
-            // TextChanged, so the update settles after one pass.
+            // The box keeps the text as typed, so a partial or empty entry can be edited further;
+            // text that is not a number leaves the value unchanged.
             this.Operator.XSpacing = tbDoubleValueTextChanged((TextBox)sender, this.Operator.XSpacing);
-            SetControlsValues();
         }
 
         /// <summary>
@@ -848,9 +855,9 @@ namespace GUI.L3Operations
         private void tbXTolerance_TextChanged(object sender, EventArgs e)
         {
             // Both tbHorizontalXTolerance and tbVerticalXTolerance route here. The one XTolerance
-            // value is shared by both modes, and SetControlsValues copies it into both boxes.
+            // value is shared by both modes, and SetControlsValues copies it into both boxes when
+            // the mode changes.
             this.Operator.XTolerance = tbDoubleValueTextChanged((TextBox)sender, this.Operator.XTolerance);
-            SetControlsValues();
         }
 
         /// <summary>
@@ -859,7 +866,6 @@ namespace GUI.L3Operations
         private void tbYSpacing_TextChanged(object sender, EventArgs e)
         {
             this.Operator.YSpacing = tbDoubleValueTextChanged((TextBox)sender, this.Operator.YSpacing);
-            SetControlsValues();
         }
 
         /// <summary>
@@ -870,7 +876,6 @@ namespace GUI.L3Operations
             // Both tbHorizontalYTolerance and tbVerticalYTolerance route here. Like XTolerance,
             // YTolerance is shared by both modes.
             this.Operator.YTolerance = tbDoubleValueTextChanged((TextBox)sender, this.Operator.YTolerance);
-            SetControlsValues();
         }
         /// <summary>
         /// Open a new form (SelectionInPictureForm) to let the user set the spacing and tolerance from a zone of the image.
@@ -900,6 +905,7 @@ namespace GUI.L3Operations
                     this.Operator.YSpacing = sipf.Selection.Height;
                 }
             }
+            sipf.Dispose();
 
             SetControlsValues();
         }
@@ -954,6 +960,7 @@ namespace GUI.L3Operations
             tbVerticalYSpacing.Text = this.Operator.YSpacing.ToString();
             tbVerticalYTolerance.Text = this.Operator.YTolerance.ToString();
             tbVerticalXTolerance.Text = this.Operator.XTolerance.ToString();
+            cbxReplace.Checked = this.Operator.Replace;
 
 
             ResumeLayout(false);
