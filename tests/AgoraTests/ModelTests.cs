@@ -293,14 +293,11 @@ namespace AgoraTests
             List<Vector> mapped = t.TransformPoints(x);
             for (int i = 0; i < x.Count; i++)
             {
-                Assert.Equal(y[i].CopyToArray(), mapped[i].CopyToArray(), new DoubleComparer());
+                for (int k = 0; k < 3; k++)
+                {
+                    Assert.Equal(y[i][k], mapped[i][k], 6);
+                }
             }
-        }
-
-        private class DoubleComparer : IEqualityComparer<double>
-        {
-            public bool Equals(double a, double b) { return System.Math.Abs(a - b) < 1e-6; }
-            public int GetHashCode(double a) { return 0; }
         }
 
         [Fact]
