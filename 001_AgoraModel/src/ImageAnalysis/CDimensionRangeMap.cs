@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Diagnostics;
 
 using AForge.Imaging;
@@ -9,14 +10,6 @@ using AForge.Imaging.Filters;
 using Agora.Model.Utils;
 
 using MathNet.Numerics.Distributions;
-
-using CReader = System.IO.BinaryReader;
-using CWriter = System.IO.BinaryWriter;
-using CStream = System.IO.FileStream;
-
-using CImage = System.Drawing.Image;
-using CBitmap = System.Drawing.Bitmap;
-using CPixelFormat = System.Drawing.Imaging.PixelFormat;
 
 namespace Agora.Model.ImageAnalysis
 {
@@ -237,7 +230,7 @@ namespace Agora.Model.ImageAnalysis
             Trace.WriteLine("Extract white pixels...");
             // The clone forces 32bpp ARGB so that GetPixel32bpp reads every source format the same
             // way.
-            CBitmap   tmp = binImage.Clone(new Rectangle(0, 0, binImage.Width, binImage.Height), CPixelFormat.Format32bppArgb);
+            Bitmap   tmp = binImage.Clone(new Rectangle(0, 0, binImage.Width, binImage.Height), PixelFormat.Format32bppArgb);
             FastBitmap fastTmp = new FastBitmap(tmp);
             fastTmp.LockImage();
             for (int y = ymin ; y <= ymax ; ++y)
@@ -294,8 +287,8 @@ namespace Agora.Model.ImageAnalysis
                 //
                 // build image for this EOC
                 //
-                CBitmap           region;
-                CBitmap           tmp;
+                Bitmap            region;
+                Bitmap            tmp;
                 Grayscale         grayscale;
                 ContrastStretch   contrast;
                 Median            median;
@@ -336,7 +329,7 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Binarization " + BINARIZATION_THRESHOLD.ToString() + " ...");
                 threshold = new Threshold(BINARIZATION_THRESHOLD);
-                CBitmap tmp2 = tmp;
+                Bitmap tmp2 = tmp;
                 threshold.ApplyInPlace(tmp2);
                 Trace.WriteLine("Binarization OK.");
                 //
@@ -373,7 +366,7 @@ namespace Agora.Model.ImageAnalysis
                 // The cached image keeps only 256 levels, so a map rebuilt from the cache has at
                 // most 256 distinct values.
                 this.Normalize(map, 0, 255, xmin, xmax, ymin, ymax);
-                CBitmap mapImage = new CBitmap(_XLength, _YLength, CPixelFormat.Format32bppArgb);
+                Bitmap mapImage = new Bitmap(_XLength, _YLength, PixelFormat.Format32bppArgb);
                 FastBitmap tmp1 = new FastBitmap(mapImage);
                 tmp1.LockImage();
                 for (int y = ymin ; y <= ymax ; ++y)
@@ -407,7 +400,7 @@ namespace Agora.Model.ImageAnalysis
                 // and rebuild map from image
                 //
                 Trace.WriteLine("Loading map image from cache ...");
-                CBitmap mapImage = CImageAnalysis.Cache.LoadFromCache(fileName);
+                Bitmap mapImage = CImageAnalysis.Cache.LoadFromCache(fileName);
                 Trace.WriteLine("Loading map image from cache OK.");
                 Trace.WriteLine("Building map image from loaded map image ...");
                 FastBitmap tmp1 = new FastBitmap(mapImage);
