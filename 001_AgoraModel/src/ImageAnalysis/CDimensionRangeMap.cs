@@ -291,12 +291,7 @@ namespace Agora.Model.ImageAnalysis
                 Bitmap            tmp;
                 Grayscale         grayscale;
                 ContrastStretch   contrast;
-                Median            median;
                 Threshold         threshold;
-                Erosion3x3        erosion;
-                Dilatation3x3     dilatation;
-                Closing           closing;
-                Opening           opening;
                 //
                 // get image for which map must be built
                 //
@@ -322,7 +317,6 @@ namespace Agora.Model.ImageAnalysis
                 // apply noise reduction
                 //
                 Trace.WriteLine("Noise reduction...");
-                median = new Median(3);
                 Trace.WriteLine("Noise reduction OK.");
                 //
                 // binarize
@@ -336,10 +330,6 @@ namespace Agora.Model.ImageAnalysis
                 // erode / dilate
                 //
                 Trace.WriteLine("Erosion, dilatation, closing, opening...");
-                erosion = new Erosion3x3();
-                dilatation = new Dilatation3x3();
-                closing = new Closing();
-                opening = new Opening();
                 Trace.WriteLine("Erosion, etc. OK.");
                 //
                 // compute map

@@ -75,9 +75,6 @@ namespace Agora.Model.OperatorLevel0
                     Trace.WriteLine("Threshold OK.");
                 }
 
-                Closing tClosing = new Closing();
-                Opening tOpening = new Opening();
-
                 Trace.WriteLine("Invert...");
                 Invert tInvert = new Invert();
                 // Inverts after thresholding so that ink becomes the foreground for BlobCounter.
