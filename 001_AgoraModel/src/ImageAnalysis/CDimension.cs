@@ -90,8 +90,7 @@ namespace Agora.Model.ImageAnalysis
         /// </summary>
         public override double GetCoordinate(Vector properties)
         {
-            double value = 0;
-            return value;
+            return 0;
         }
     }
 }

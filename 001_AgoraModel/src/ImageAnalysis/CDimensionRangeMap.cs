@@ -47,8 +47,7 @@ namespace Agora.Model.ImageAnalysis
             {
                 for (int x = xmin ; x <= xmax ; ++x)
                 {
-                    var c = map[x, y];
-                    _Map[x, y] = Convert.ToByte(c);
+                    _Map[x, y] = Convert.ToByte(map[x, y]);
                 }
             }
             Trace.WriteLine("Storing map OK.");
@@ -85,8 +84,7 @@ namespace Agora.Model.ImageAnalysis
                     var dst = a * src + b;
                     // Truncation rounds down, so a value that should be exactly maxValue may come
                     // out one lower through floating-point error.
-                    var u = Convert.ToUInt32(Math.Truncate(dst));
-                    map[x, y] = u;
+                    map[x, y] = Convert.ToUInt32(Math.Truncate(dst));
                 }
             }
             Trace.WriteLine("Normalisation OK.");
@@ -276,7 +274,6 @@ namespace Agora.Model.ImageAnalysis
             // requires exactly 16 bytes.
             byte[] tmp0hash = tmp0.GetHashCode();
             tmp0.UnlockImage();
-            tmp0 = null;
             Guid uuid = new Guid(tmp0hash);
             // The cache key combines the class name, the dimension type, the image hash and the
             // box. Two maps of different types or boxes for the same image therefore get separate
@@ -323,8 +320,7 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Binarization " + BINARIZATION_THRESHOLD.ToString() + " ...");
                 threshold = new Threshold(BINARIZATION_THRESHOLD);
-                Bitmap tmp2 = tmp;
-                threshold.ApplyInPlace(tmp2);
+                threshold.ApplyInPlace(tmp);
                 Trace.WriteLine("Binarization OK.");
                 //
                 // erode / dilate
@@ -336,8 +332,8 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Compute range map...");
                 bool[,]    whitePixel = new bool[_XLength, _YLength];
-                ExtractWhitePixels(tmp2, whitePixel, xmin, xmax, ymin, ymax);
-                tmp2.Dispose();
+                ExtractWhitePixels(tmp, whitePixel, xmin, xmax, ymin, ymax);
+                tmp.Dispose();
                 // For any other Type, map stays all zeros.
                 switch (Type)
                 {
@@ -363,11 +359,10 @@ namespace Agora.Model.ImageAnalysis
                 {
                     for (int x = xmin ; x <= xmax ; ++x)
                     {
-                        int val = (int)(map[x, y]);
                         FastBitmap.PixelData32bpp pixel = new FastBitmap.PixelData32bpp();
                         // The value is stored as equal grey in red, green and blue. On loading,
                         // only red is read back.
-                        pixel.red = pixel.green = pixel.blue = (byte)val;
+                        pixel.red = pixel.green = pixel.blue = (byte)map[x, y];
                         pixel.alpha = 255;
                         tmp1.SetPixel32bpp(x, y, pixel);
                     }
@@ -400,8 +395,7 @@ namespace Agora.Model.ImageAnalysis
                     for (int x = xmin ; x <= xmax ; ++x)
                     {
                         FastBitmap.PixelData32bpp px = tmp1.GetPixel32bpp(x, y);
-                        int val = px.red;
-                        map[x, y] = (uint)val;
+                        map[x, y] = px.red;
                     }
                 }
                 tmp1.UnlockImage();
@@ -435,8 +429,7 @@ namespace Agora.Model.ImageAnalysis
             int y = Convert.ToInt32(Math.Truncate(properties[1])) - _YOrigin;
             if (x >= 0 && x < _XLength && y >= 0 && y < _YLength)
             {
-                var c = _Map[x, y];
-                return Convert.ToDouble(c);
+                return Convert.ToDouble(_Map[x, y]);
             }
             else
             {

@@ -279,8 +279,7 @@ namespace Agora.Model.ImageAnalysis
 
         public void PairingStore()
         {
-            LinkedListNode<CEOC> candi = this._PairedWithCandidate;
-            PairingStore(candi);
+            PairingStore(this._PairedWithCandidate);
         }
 
         /// <summary>

@@ -89,7 +89,6 @@ namespace Agora.Model.ImageAnalysis
             if (array1.Length != array2.Length)
                 return false;
 
-            bool res = true;
             for (int i = 0; i < array1.Length; i++)
             {
                 if (array1[i].aMode != array2[i].aMode)
@@ -98,7 +97,7 @@ namespace Agora.Model.ImageAnalysis
                     return false;
             }
 
-            return res;
+            return true;
         }
 
         public static CFeatureMode[] CloneArray(CFeatureMode[] array)

@@ -90,11 +90,9 @@ namespace Agora.Model.ImageAnalysis
         /// </summary>
         public CFeatures Clone()
         {
-            CFeatures clone = new CFeatures(this.weight, 
+            return new CFeatures(this.weight, 
                 (double[])this.a.Clone(),
                 (double[])this.b.Clone());
-            
-            return clone;
         }
 
         public static CFeatures[] CloneArray(CFeatures[] array)

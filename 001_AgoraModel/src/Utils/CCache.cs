@@ -65,13 +65,9 @@ namespace Agora.Model.Utils
         /// </summary>
         public Bitmap LoadFromCache(string id)
         {
-            Bitmap bmp = null;
-
             string filename = _Directory + "/" + id + ".png";
 
-            bmp = new Bitmap(filename);
-
-            return bmp;
+            return new Bitmap(filename);
         }
 
         public void StoreInCache(string id, Bitmap img)

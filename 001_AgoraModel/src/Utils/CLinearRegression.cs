@@ -63,10 +63,8 @@ namespace Agora.Model.Utils
             // rather than dividing by zero.
             if (bnormerr != 0.0)
                 error = anormerr / bnormerr;
-            CLinearRegressionResults lrres = new CLinearRegressionResults(
+            return new CLinearRegressionResults(
                 b[1], b[0], error);
-
-            return lrres;
         }
     }
 }

@@ -127,8 +127,6 @@ namespace Agora.Model.Utils
         /// </summary>
         public byte[] GetHashCode()
         {
-            byte[] fullHashCode = null;
-
             int byteSize = _Width * _Height;
             byte[] data = new byte[byteSize];
 
@@ -137,10 +135,7 @@ namespace Agora.Model.Utils
 
             MD5 md5Hash = MD5.Create();
 
-            fullHashCode = md5Hash.ComputeHash(data);
-
-
-            return fullHashCode;
+            return md5Hash.ComputeHash(data);
         }
 
         /// <summary>

@@ -120,14 +120,11 @@ namespace Agora.Model.Utils
             // Returns whether the directory exists afterwards. Exceptions from CreateDirectory are
             // not caught.
             Trace.WriteLine("Checking " + dir + "...");
-            bool ret = true;
-
             if (!Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
             }
-            ret &= Directory.Exists(dir);
-            return ret;
+            return Directory.Exists(dir);
         }
 
         /// <summary>
@@ -138,11 +135,9 @@ namespace Agora.Model.Utils
         private static bool CleanDirectory(string dir)
         {
             Trace.WriteLine("Cleaning " + dir + "...");
-            bool ret = true;
-
             // A missing directory is created first. If it still does not exist, nothing is deleted
             // and false is returned.
-            ret = CheckCreateDirectory(dir);
+            bool ret = CheckCreateDirectory(dir);
 
             if (ret)
             {
