@@ -228,14 +228,14 @@ namespace Agora.Model.ImageAnalysis
             Trace.WriteLine("Extract white pixels...");
             // The clone forces 32bpp ARGB so that GetPixel32bpp reads every source format the same
             // way.
-            Bitmap   tmp = binImage.Clone(new Rectangle(0, 0, binImage.Width, binImage.Height), PixelFormat.Format32bppArgb);
-            FastBitmap fastTmp = new FastBitmap(tmp);
-            fastTmp.LockImage();
+            Bitmap argb = binImage.Clone(new Rectangle(0, 0, binImage.Width, binImage.Height), PixelFormat.Format32bppArgb);
+            FastBitmap fastArgb = new FastBitmap(argb);
+            fastArgb.LockImage();
             for (int y = ymin ; y <= ymax ; ++y)
             {
                 for (int x = xmin ; x <= xmax ; ++x)
                 {
-                    FastBitmap.PixelData32bpp pixel = fastTmp.GetPixel32bpp(x, y);
+                    FastBitmap.PixelData32bpp pixel = fastArgb.GetPixel32bpp(x, y);
                     // Only pure white counts, which matches the 255 written by the threshold
                     // filter.
                     if (pixel.red == 255 && pixel.green == 255 && pixel.blue == 255)
@@ -244,8 +244,8 @@ namespace Agora.Model.ImageAnalysis
                         whitePixel[x, y] = false;
                 }
             }
-            fastTmp.UnlockImage();
-            tmp.Dispose();
+            fastArgb.UnlockImage();
+            argb.Dispose();
             Trace.WriteLine("Extract white pixels OK.");
         }
         private void ComputeMap(CEOC eoc)
@@ -268,13 +268,13 @@ namespace Agora.Model.ImageAnalysis
             //
             // check if this map exists in cache
             //
-            FastBitmap tmp0 = new FastBitmap(eoc.GetImage());
-            tmp0.LockImage();
+            FastBitmap fastPage = new FastBitmap(eoc.GetImage());
+            fastPage.LockImage();
             // The key comes from the pixels of the whole source image. The Guid constructor
             // requires exactly 16 bytes.
-            byte[] tmp0hash = tmp0.GetHashCode();
-            tmp0.UnlockImage();
-            Guid uuid = new Guid(tmp0hash);
+            byte[] pageHash = fastPage.GetImageHash();
+            fastPage.UnlockImage();
+            Guid uuid = new Guid(pageHash);
             // The cache key combines the class name, the dimension type, the image hash and the
             // box. Two maps of different types or boxes for the same image therefore get separate
             // entries.
@@ -285,7 +285,7 @@ namespace Agora.Model.ImageAnalysis
                 // build image for this EOC
                 //
                 Bitmap            region;
-                Bitmap            tmp;
+                Bitmap            grey;
                 Grayscale         grayscale;
                 ContrastStretch   contrast;
                 Threshold         threshold;
@@ -300,7 +300,7 @@ namespace Agora.Model.ImageAnalysis
                 grayscale = Grayscale.CommonAlgorithms.BT709;
                 // BT709 weights produce an 8bpp greyscale image, which ContrastStretch and
                 // Threshold then process in place.
-                tmp = grayscale.Apply(region);
+                grey = grayscale.Apply(region);
                 region.Dispose();
                 Trace.WriteLine("Grayscale OK.");
                 //
@@ -308,7 +308,7 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Contrast...");
                 contrast = new ContrastStretch();
-                contrast.ApplyInPlace(tmp);
+                contrast.ApplyInPlace(grey);
                 Trace.WriteLine("Contrast OK.");
                 //
                 // apply noise reduction
@@ -320,7 +320,7 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Binarization " + BINARIZATION_THRESHOLD.ToString() + " ...");
                 threshold = new Threshold(BINARIZATION_THRESHOLD);
-                threshold.ApplyInPlace(tmp);
+                threshold.ApplyInPlace(grey);
                 Trace.WriteLine("Binarization OK.");
                 //
                 // erode / dilate
@@ -332,8 +332,8 @@ namespace Agora.Model.ImageAnalysis
                 //
                 Trace.WriteLine("Compute range map...");
                 bool[,]    whitePixel = new bool[_XLength, _YLength];
-                ExtractWhitePixels(tmp, whitePixel, xmin, xmax, ymin, ymax);
-                tmp.Dispose();
+                ExtractWhitePixels(grey, whitePixel, xmin, xmax, ymin, ymax);
+                grey.Dispose();
                 // For any other Type, map stays all zeros.
                 switch (Type)
                 {
@@ -353,8 +353,8 @@ namespace Agora.Model.ImageAnalysis
                 // most 256 distinct values.
                 this.Normalize(map, 0, 255, xmin, xmax, ymin, ymax);
                 Bitmap mapImage = new Bitmap(_XLength, _YLength, PixelFormat.Format32bppArgb);
-                FastBitmap tmp1 = new FastBitmap(mapImage);
-                tmp1.LockImage();
+                FastBitmap fastMap = new FastBitmap(mapImage);
+                fastMap.LockImage();
                 for (int y = ymin ; y <= ymax ; ++y)
                 {
                     for (int x = xmin ; x <= xmax ; ++x)
@@ -364,10 +364,10 @@ namespace Agora.Model.ImageAnalysis
                         // only red is read back.
                         pixel.red = pixel.green = pixel.blue = (byte)map[x, y];
                         pixel.alpha = 255;
-                        tmp1.SetPixel32bpp(x, y, pixel);
+                        fastMap.SetPixel32bpp(x, y, pixel);
                     }
                 }
-                tmp1.UnlockImage();
+                fastMap.UnlockImage();
                 CImageAnalysis.Cache.StoreInCache(fileName, mapImage);
                 mapImage.Dispose();
                 Trace.WriteLine("Compute map image for cache storing OK.");
@@ -388,17 +388,17 @@ namespace Agora.Model.ImageAnalysis
                 Bitmap mapImage = CImageAnalysis.Cache.LoadFromCache(fileName);
                 Trace.WriteLine("Loading map image from cache OK.");
                 Trace.WriteLine("Building map image from loaded map image ...");
-                FastBitmap tmp1 = new FastBitmap(mapImage);
-                tmp1.LockImage();
+                FastBitmap fastMap = new FastBitmap(mapImage);
+                fastMap.LockImage();
                 for (int y = ymin ; y <= ymax ; ++y)
                 {
                     for (int x = xmin ; x <= xmax ; ++x)
                     {
-                        FastBitmap.PixelData32bpp px = tmp1.GetPixel32bpp(x, y);
+                        FastBitmap.PixelData32bpp px = fastMap.GetPixel32bpp(x, y);
                         map[x, y] = px.red;
                     }
                 }
-                tmp1.UnlockImage();
+                fastMap.UnlockImage();
                 mapImage.Dispose();
                 // The cached image holds 0..255, so it is rescaled to Min..Max just as a freshly
                 // computed map would be.

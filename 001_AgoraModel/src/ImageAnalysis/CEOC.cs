@@ -526,12 +526,12 @@ namespace Agora.Model.ImageAnalysis
             int nbDim = dims.Length;
             if (nbDim != this.FeatureModes.Length) throw new Exception("nbDim != this.FeatureModes.Length");
 
-            CFeatures[] fs2 = new CFeatures[ this.Childs.Count ];
+            CFeatures[] childFeatures = new CFeatures[ this.Childs.Count ];
             int i = 0;
             double w = 0;
             foreach (CEOC child in this.Childs)
             {
-                fs2[i] = child.Features;
+                childFeatures[i] = child.Features;
                 w += child.Features.weight;
                 i++;
 			}
@@ -552,8 +552,8 @@ namespace Agora.Model.ImageAnalysis
                         pF.b[d] = this.ComputeFeature( m.bMode, Childs.Count );
                         break;
                     default:
-                        pF.a[d] = this.ComputeFeature( d, true, m.aMode, fs2 );
-                        pF.b[d] = this.ComputeFeature( d, false, m.bMode, fs2 );
+                        pF.a[d] = this.ComputeFeature( d, true, m.aMode, childFeatures );
+                        pF.b[d] = this.ComputeFeature( d, false, m.bMode, childFeatures );
                         break;
                 }
             }

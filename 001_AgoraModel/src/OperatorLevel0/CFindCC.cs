@@ -44,7 +44,7 @@ namespace Agora.Model.OperatorLevel0
 
             FastBitmap fimage = new FastBitmap(eoc.GetImage());
             fimage.LockImage();
-            byte[] sourceHash = fimage.GetHashCode();
+            byte[] sourceHash = fimage.GetImageHash();
             fimage.UnlockImage();
             fimage = null;
             Guid sourceGuid = new Guid(sourceHash);

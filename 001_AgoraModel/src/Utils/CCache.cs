@@ -17,16 +17,16 @@ namespace Agora.Model.Utils
         public CCache(string filename)
         {
             // With no project directory, the cache lands beside the image.
-            string curdir = (GLOBALDATA.ProjectDirectory ?? System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(filename))) + "/_CACHE";
+            string cacheDir = (GLOBALDATA.ProjectDirectory ?? System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(filename))) + "/_CACHE";
 
-            if (!System.IO.Directory.Exists(curdir))
+            if (!System.IO.Directory.Exists(cacheDir))
             {
-                System.IO.Directory.CreateDirectory(curdir);
+                System.IO.Directory.CreateDirectory(cacheDir);
             }
 
             filename = System.IO.Path.GetFileNameWithoutExtension(filename);
 
-            _Directory = curdir + "/" + filename;
+            _Directory = cacheDir + "/" + filename;
 
             if (!System.IO.Directory.Exists(_Directory))
             {

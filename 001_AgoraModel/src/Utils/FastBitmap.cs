@@ -52,7 +52,7 @@ namespace Agora.Model.Utils
 
         private Bitmap _WorkingBitmap = null;
         private int     _Height = 0;
-        private int     _Width = 0;
+        private int     _Stride = 0;
         private BitmapData _BitmapData = null;
         private unsafe byte* _PtrBase = null;
 
@@ -79,9 +79,9 @@ namespace Agora.Model.Utils
 
             _BitmapData = _WorkingBitmap.LockBits(bounds, ImageLockMode.ReadWrite, _WorkingBitmap.PixelFormat);
 
-            // Holds the stride in bytes, not the pixel width, so row offsets include padding; a
-            // 10-pixel 24bpp row has stride 32, not 30.
-            _Width  = _BitmapData.Stride;
+            // The stride is in bytes and includes the row padding; a 10-pixel 24bpp row has
+            // stride 32, not 30.
+            _Stride = _BitmapData.Stride;
             _Height = _BitmapData.Height;
 
             _PtrBase = (byte*)_BitmapData.Scan0.ToPointer();
@@ -100,34 +100,34 @@ namespace Agora.Model.Utils
         /// </summary>
         public unsafe PixelData32bpp GetPixel32bpp(int x, int y)
         {
-            PixelData32bpp*    pixel        = (PixelData32bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData32bpp));
+            PixelData32bpp*    pixel        = (PixelData32bpp*)(_PtrBase + y * _Stride + x * sizeof(PixelData32bpp));
             return *pixel;
         }
 
         public unsafe void SetPixel32bpp(int x, int y, PixelData32bpp value)
         {
-            PixelData32bpp*    pixel        = (PixelData32bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData32bpp));
+            PixelData32bpp*    pixel        = (PixelData32bpp*)(_PtrBase + y * _Stride + x * sizeof(PixelData32bpp));
             *pixel = value;
         }
 
         public unsafe PixelData24bpp GetPixel24bpp(int x, int y)
         {
-            PixelData24bpp*    pixel        = (PixelData24bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData24bpp));
+            PixelData24bpp*    pixel        = (PixelData24bpp*)(_PtrBase + y * _Stride + x * sizeof(PixelData24bpp));
             return *pixel;
         }
 
         public unsafe PixelData8bpp GetPixel8bpp(int x, int y)
         {
-            PixelData8bpp*    pixel        = (PixelData8bpp*)(_PtrBase + y * _Width + x * sizeof(PixelData8bpp));
+            PixelData8bpp*    pixel        = (PixelData8bpp*)(_PtrBase + y * _Stride + x * sizeof(PixelData8bpp));
             return *pixel;
         }
 
         /// <summary>
         /// Hashes stride times height bytes, so row padding is included in the digest.
         /// </summary>
-        public byte[] GetHashCode()
+        public byte[] GetImageHash()
         {
-            int byteSize = _Width * _Height;
+            int byteSize = _Stride * _Height;
             byte[] data = new byte[byteSize];
 
             Marshal.Copy(_BitmapData.Scan0, data, 0, byteSize);
@@ -169,9 +169,9 @@ namespace Agora.Model.Utils
 
             for (int y = 0; y < lengthY; y++)
             {
-                byte* ptrCurrentLineSource = _PtrBase + (startY + y) * _Width + (startX) * sizePixel;
+                byte* ptrCurrentLineSource = _PtrBase + (startY + y) * _Stride + (startX) * sizePixel;
                 // Target rows use the target's own stride, which can differ from the source's.
-                byte* ptrCurrentLineTarget = target._PtrBase + (y) * target._Width;
+                byte* ptrCurrentLineTarget = target._PtrBase + (y) * target._Stride;
 
                 for (int i = 0; i < lengthX * sizePixel; i++)
                 {
