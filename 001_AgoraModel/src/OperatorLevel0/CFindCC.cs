@@ -42,50 +42,48 @@ namespace Agora.Model.OperatorLevel0
 
             Bitmap nsrc = null;
 
-            FastBitmap fimage = new FastBitmap(eoc.GetImage());
-            fimage.LockImage();
-            byte[] sourceHash = fimage.GetImageHash();
-            fimage.UnlockImage();
-            fimage = null;
+            FastBitmap fastImage = new FastBitmap(eoc.GetImage());
+            fastImage.LockImage();
+            byte[] sourceHash = fastImage.GetImageHash();
+            fastImage.UnlockImage();
             Guid sourceGuid = new Guid(sourceHash);
             // The cache key joins the settings hash, the source image hash and the bounding box,
             // so changing any setting gives a new binarised image.
-            String fFilename = base.ToString() + "." + this.GetHashCode() + "." + sourceGuid.ToString() + "." + eoc.BoundingBox.ToString();
-            if (!CImageAnalysis.Cache.Exist(fFilename))
+            String cacheKey = base.ToString() + "." + this.GetHashCode() + "." + sourceGuid.ToString() + "." + eoc.BoundingBox.ToString();
+            if (!CImageAnalysis.Cache.Exist(cacheKey))
             {
-                Bitmap before = eoc.GetImage().Clone(eoc.BoundingBox, eoc.GetImage().PixelFormat);
+                Bitmap cropped = eoc.GetImage().Clone(eoc.BoundingBox, eoc.GetImage().PixelFormat);
                 Trace.WriteLine("Grayscale...");
-                nsrc = AForge.Imaging.Filters.Grayscale.CommonAlgorithms.BT709.Apply(before);
-                before.Dispose();
+                nsrc = AForge.Imaging.Filters.Grayscale.CommonAlgorithms.BT709.Apply(cropped);
+                cropped.Dispose();
                 Trace.WriteLine("Grayscale OK.");
 
-                Bitmap fImage = nsrc;
                 Threshold tThreshold = new Threshold(BinarizationBasicThreshold);
                 SauvolaThreshold tSauvola = new SauvolaThreshold(BinarizationSauvolaThresholdWindow, BinarizationSauvolaThresholdKValue, BinarizationSauvolaThresholdRValue);
                 if (BinarizationUseSauvola)
                 {
                     Trace.WriteLine("Sauvola Filter...");
-                    tSauvola.ApplyInPlace(fImage);
+                    tSauvola.ApplyInPlace(nsrc);
                     Trace.WriteLine("Sauvola OK.");
                 }
                 else
                 {
                     Trace.WriteLine("Threshold Filter...");
-                    tThreshold.ApplyInPlace(fImage);
+                    tThreshold.ApplyInPlace(nsrc);
                     Trace.WriteLine("Threshold OK.");
                 }
 
                 Trace.WriteLine("Invert...");
                 Invert tInvert = new Invert();
                 // Inverts after thresholding so that ink becomes the foreground for BlobCounter.
-                tInvert.ApplyInPlace(fImage);
+                tInvert.ApplyInPlace(nsrc);
                 Trace.WriteLine("Invert OK.");
 
-                CImageAnalysis.Cache.StoreInCache(fFilename, fImage);
+                CImageAnalysis.Cache.StoreInCache(cacheKey, nsrc);
             }
             else
             {
-                nsrc = CImageAnalysis.Cache.LoadFromCache(fFilename);
+                nsrc = CImageAnalysis.Cache.LoadFromCache(cacheKey);
             }
 
             Trace.WriteLine("Detect CC...");

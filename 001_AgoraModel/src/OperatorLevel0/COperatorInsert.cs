@@ -26,8 +26,7 @@ namespace Agora.Model.OperatorLevel0
         protected override bool EvaluatePairing()
         {
             // Pairing is decided entirely by the evaluator assigned to the operator.
-            bool ret = PairingEvaluator.EvaluatePairing(Pattern);
-            return ret;
+            return PairingEvaluator.EvaluatePairing(Pattern);
         }
 
         /// <summary>
@@ -35,19 +34,19 @@ namespace Agora.Model.OperatorLevel0
         /// </summary>
         protected override void UpdateGraph()
         {
-            // Get parent EOC
-            CEOC parentEOC = Pattern.Graph.GetRoot();
+            // Get the pattern root
+            CEOC patternRoot = Pattern.Graph.GetRoot();
             // The pattern root stands for the parent. PairedWith gives the matched EOC in the
             // analysed graph.
-            CEOC paired = parentEOC.PairedWith.Value;
+            CEOC paired = patternRoot.PairedWith.Value;
             CEOC newEOC = new CEOC(Pattern.PatternType);
 
             // Add EOC childs
-            for (LinkedListNode<CEOC> pen = parentEOC.Childs.First; pen != null; pen = pen.Next)
+            for (LinkedListNode<CEOC> patternChild = patternRoot.Childs.First; patternChild != null; patternChild = patternChild.Next)
             {
                 // Each pattern child's matched EOC is moved from the matched parent into the new
                 // EOC. The new EOC is then attached to that parent.
-                LinkedListNode<CEOC> child = pen.Value.PairedWith;
+                LinkedListNode<CEOC> child = patternChild.Value.PairedWith;
                 paired.RemoveChild(child.Value.Node);
                 newEOC.AddChild(child.Value.Node);
             }

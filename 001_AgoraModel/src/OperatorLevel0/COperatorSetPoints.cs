@@ -24,7 +24,6 @@ namespace Agora.Model.OperatorLevel0
     {
       var root = Pattern.Graph.Root;
       var pChild = root.Value.Childs.First;
-      var instanceParent = root.Value.PairedWith;
       var instanceChild = pChild.Value.PairedWith;
       instanceChild.Value.Features = ComputeFeatures(instanceChild.Value);
     }

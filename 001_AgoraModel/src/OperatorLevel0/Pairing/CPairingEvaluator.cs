@@ -129,7 +129,7 @@ namespace Agora.Model.OperatorLevel0.Pairing
         /// <returns></returns>
         public virtual CPairingEvaluator Clone()
         {
-            CPairingEvaluator pair = new CPairingEvaluator(
+            return new CPairingEvaluator(
                                             _EnableRotation,
                                             _EnableScaling,
                                             _EnableTranslation,
@@ -137,7 +137,6 @@ namespace Agora.Model.OperatorLevel0.Pairing
                                             _PatternGraphComparators,
                                             _ParentGraphComparators,
                                             _GraphGraphComparators);
-            return pair;
         }
 
         /// <summary>
@@ -208,8 +207,7 @@ namespace Agora.Model.OperatorLevel0.Pairing
                     {
                         // One diagonal matrix per coefficient row, which scales or zeroes each
                         // feature dimension; for example {1,0} keeps only the first.
-                        Matrix m = Matrix.Diagonal(new Vector(diagonalValues[i]));
-                        _Projections[i] = m;
+                        _Projections[i] = Matrix.Diagonal(new Vector(diagonalValues[i]));
                     }
                 }
             }
@@ -266,18 +264,15 @@ namespace Agora.Model.OperatorLevel0.Pairing
             CEOC parent = pattern.Graph.GetRoot();
 
             // Pairing with graph
-            foreach (var child in parent.Childs)
+            foreach (var childOfPattern in parent.Childs)
             {
-                CEOC childOfPattern = child;
                 // Each pattern child must already be paired with a candidate; Value throws
                 // otherwise.
-                CEOC parentOfGraph = childOfPattern.PairedWithCandidate.Value;
+                CEOC childOfGraph = childOfPattern.PairedWithCandidate.Value;
                 Trace.Assert(childOfPattern.Features != null);
-                Trace.Assert(parentOfGraph.Features != null);
-                CFeatures patterncols = childOfPattern.Features.Clone();
-                patternFeatures.Add(patterncols);
-                CFeatures graphcols = parentOfGraph.Features.Clone();
-                graphFeatures.Add(graphcols);
+                Trace.Assert(childOfGraph.Features != null);
+                patternFeatures.Add(childOfPattern.Features.Clone());
+                graphFeatures.Add(childOfGraph.Features.Clone());
 
             }
         }
@@ -323,10 +318,10 @@ namespace Agora.Model.OperatorLevel0.Pairing
                 _Transformation.ComputeBestTransformation(graphPoints, patternsPoints, _EnableTranslation, _EnableScaling, _EnableRotation);
 
                 // Apply transformation to features
-                List<Vector> ptsInexpected = _Transformation.TransformPoints(graphPoints);
+                List<Vector> alignedGraphPoints = _Transformation.TransformPoints(graphPoints);
 
                 // Update features from points
-                UpdateFeaturesFromPoints(graphFeatures, ptsInexpected);
+                UpdateFeaturesFromPoints(graphFeatures, alignedGraphPoints);
                 // Pattern features keep the projected but unaligned points; only the graph side is
                 // aligned.
                 UpdateFeaturesFromPoints(patternFeatures, patternsPoints);
@@ -359,19 +354,18 @@ namespace Agora.Model.OperatorLevel0.Pairing
 
             // Pairing with graph
             int i = 0;
-            foreach (var child in parent.Childs)
+            foreach (var childOfPattern in parent.Childs)
             {
-                CEOC childOfPattern = child;
-                CEOC parentOfGraph = childOfPattern.PairedWithCandidate.Value;
+                CEOC childOfGraph = childOfPattern.PairedWithCandidate.Value;
 
-                CEOC parentParentOfGraph = parentOfGraph.Parent;
+                CEOC parentOfGraph = childOfGraph.Parent;
 
                 // Every paired graph region must be a child of the region paired with the pattern
                 // root.
-                Trace.Assert(parent.PairedWithCandidate.Value == parentParentOfGraph);
+                Trace.Assert(parent.PairedWithCandidate.Value == parentOfGraph);
 
-                CFeatures df1 = parentOfGraph.Features;
-                CFeatures df2 = parentParentOfGraph.Features;
+                CFeatures df1 = childOfGraph.Features;
+                CFeatures df2 = parentOfGraph.Features;
                 
                 // For each pairing
                 CFeaturesComparator comp = _ParentGraphComparators[i];
@@ -398,19 +392,16 @@ namespace Agora.Model.OperatorLevel0.Pairing
             int i = 0;
             // Compares every ordered pair of children, including a child with itself, so the grid
             // must be children by children.
-            foreach (var parentOfPattern in parent.Childs)
+            foreach (var childOfPattern1 in parent.Childs)
             {
                 int j = 0;
-                foreach (var child in parent.Childs)
+                foreach (var childOfPattern2 in parent.Childs)
                 {
-                    CEOC parentOfPattern1 = parentOfPattern;
-                    CEOC parentOfPattern2 = child;
+                    CEOC childOfGraph1 = childOfPattern1.PairedWithCandidate.Value;
+                    CEOC childOfGraph2 = childOfPattern2.PairedWithCandidate.Value;
 
-                    CEOC parentOfGraph1 = parentOfPattern1.PairedWithCandidate.Value;
-                    CEOC parentOfGraph2 = parentOfPattern2.PairedWithCandidate.Value;
-
-                    CFeatures df1 = parentOfGraph1.Features;
-                    CFeatures df2 = parentOfGraph2.Features;
+                    CFeatures df1 = childOfGraph1.Features;
+                    CFeatures df2 = childOfGraph2.Features;
 
                     // For each pairing
                     CFeaturesComparator comp = _GraphGraphComparators[i][j];
@@ -472,8 +463,7 @@ namespace Agora.Model.OperatorLevel0.Pairing
 
         public override CPairingEvaluator Clone()
         {
-            CPairingEvaluatorIntersection pair = new CPairingEvaluatorIntersection(_Coefficients);
-            return pair;
+            return new CPairingEvaluatorIntersection(_Coefficients);
         }
 
         public override bool EvaluatePairing(CPattern pattern)
@@ -495,13 +485,10 @@ namespace Agora.Model.OperatorLevel0.Pairing
 
                 // Pairing with graph
                 CEOC parent = pattern.Graph.GetRoot();
-                foreach (var child1 in parent.Childs)
+                foreach (var childOfPattern1 in parent.Childs)
                 {
-                    CEOC childOfPattern1 = child1;
-                    foreach (var child2 in parent.Childs)
+                    foreach (var childOfPattern2 in parent.Childs)
                     {
-                        CEOC childOfPattern2 = child2;
-
                         CEOC testedOfGraph1 = childOfPattern1.PairedWithCandidate.Value;
                         CEOC testedOfGraph2 = childOfPattern2.PairedWithCandidate.Value;
 
@@ -562,20 +549,20 @@ namespace Agora.Model.OperatorLevel0.Pairing
         /// <returns></returns>
         public override string ToString()
         {
-            string ssss = "{";
+            string strCoefficients = "{";
             if (Coefficients != null)
             {
                 foreach (double[] ds in Coefficients)
                 {
-                    ssss += "{";
+                    strCoefficients += "{";
                     foreach (double d in ds)
-                        ssss += d.ToString() + ",";
-                    ssss += "},";
+                        strCoefficients += d.ToString() + ",";
+                    strCoefficients += "},";
                 }
             }
-            ssss += "}";
+            strCoefficients += "}";
             return "EvaluatorIntersection={" +
-                "Coefficients=" + ssss + ",}";
+                "Coefficients=" + strCoefficients + ",}";
         }
     }
 }
