@@ -132,11 +132,11 @@ namespace Agora.Model.OperatorLevel1
         {
             // The reflected type is taken from frame 0 of a new stack trace, so this is the name
             // of this class and is passed to Trace as the category.
-            string methodName = (new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
+            string name = (new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
             bool ret;
             // Progress lines are written only at indent level zero, so a step run inside another
             // traced step stays quiet and nests under its caller's messages.
-            Trace.WriteLineIf(Trace.IndentLevel == 0, "Find CC...", methodName);
+            Trace.WriteLineIf(Trace.IndentLevel == 0, "Find CC...", name);
             Trace.Indent();
             // Both element types must already exist in the analysis by name; this step uses them
             // but never creates them.
@@ -171,7 +171,7 @@ namespace Agora.Model.OperatorLevel1
             // Unindent must pair with the Indent above to keep the trace levels balanced for later
             // steps.
             Trace.Unindent();
-            Trace.WriteLineIf(Trace.IndentLevel == 0, "Find CC OK.", methodName);
+            Trace.WriteLineIf(Trace.IndentLevel == 0, "Find CC OK.", name);
             return ret;
         }
 

@@ -195,8 +195,8 @@ namespace Agora.Model.OperatorLevel1
                                                                   EOCTypeNewEOC
                                                                 )
                                      );
-      // The first argument is 2 here but 1 in the other steps; it is passed through to CPattern
-      // unchanged. The Features array is matched to childsEOC by index.
+      // The pattern has two children, of the first two types of childsEOC. The Features array is
+      // matched to childsEOC by index.
       Pattern.LoadPatternNChilds(
                                       2,
                                       analysis.GetEOCTypeByName(
@@ -222,30 +222,28 @@ namespace Agora.Model.OperatorLevel1
       pairing.PatternGraphComparators = PatternGraphComparators;
       pairing.GraphGraphComparators = GraphGraphComparators;
 
-      CFeatureMode[] modePoint = CFeatureMode.BuildArray(Modes.Length);
-
       COperator op = new COperatorInsert(Pattern);
       op.FeatureModes = Modes;
       op.PairingEvaluator = pairing;
       if (Neighbouroud != null)
       {
         op.EnableNeighbourhood = true;
-        op.Neighbourhood = (double[]) Neighbouroud;
+        op.Neighbourhood = Neighbouroud;
       }
 
-      bool bRArun;
+      bool inserted;
 
       // Insert is run again until a pass inserts nothing, so that every possible fusion is made,
       // one per pass. The loop ends only if each insertion eventually uses up the candidates for
       // matching.
       do
       {
-        bRArun =
+        inserted =
           op.Apply(analysis.Graph.GetRoot());
         // result becomes true if any pass inserted an element.
-        result |= bRArun;
+        result |= inserted;
       }
-      while (bRArun);
+      while (inserted);
 
       // Simplification runs only when at least one fusion happened.
       if (result)
@@ -257,7 +255,7 @@ namespace Agora.Model.OperatorLevel1
         {
           Trace.WriteLine("Phase 2 : Simplification...", name);
           // The pattern is a new element that has a child of the same new type.
-          Pattern = new CPattern(analysis.GetEOCTypeByID(0));
+          Pattern = new CPattern(analysis.GetEOCTypeByID(CEOCType.EOCNoType));
           Pattern.LoadPatternNChilds(1,
             analysis.GetEOCTypeByName(EOCTypeNewEOC),
             new CEOCType[] { analysis.GetEOCTypeByName(EOCTypeNewEOC) },

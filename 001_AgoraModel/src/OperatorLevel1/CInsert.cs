@@ -139,7 +139,7 @@ namespace Agora.Model.OperatorLevel1
 
             // Init debug trace
 
-            string caller = (new StackTrace()).GetFrame(0).GetMethod().ReflectedType.Name;
+            string name = (new StackTrace()).GetFrame(0).GetMethod().ReflectedType.Name;
             bool ret = false;
 
             #region Trace
@@ -152,7 +152,7 @@ namespace Agora.Model.OperatorLevel1
             msg += " }";
             // Only top-level calls write the header. When CIntersect calls this method it has
             // already indented, so the message stays silent.
-            if (Trace.IndentLevel == 0) Trace.WriteLine(msg, caller);
+            if (Trace.IndentLevel == 0) Trace.WriteLine(msg, name);
             Trace.Indent();
             #endregion
 
@@ -204,7 +204,7 @@ namespace Agora.Model.OperatorLevel1
 
             #region Trace
             Trace.Unindent();
-            if (Trace.IndentLevel == 0) Trace.WriteLine("Insert OK.", caller);
+            if (Trace.IndentLevel == 0) Trace.WriteLine("Insert OK.", name);
             #endregion
 
             return ret;

@@ -80,20 +80,20 @@ namespace Agora.Model.OperatorLevel1
         override public bool Apply(CImageAnalysis analysis)
         {
             // scope for tracing
-            string tts = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
+            string name = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
             bool changed = false;
 
             // Top-level calls print a header; nested calls from other operators only indent.
             if (Trace.IndentLevel == 0)
             {
-                Trace.WriteLine(tts);
+                Trace.WriteLine(name);
             }
 
             Trace.Indent();
 
             /** Apply **/
 
-            CPattern searchPattern = new CPattern(analysis.GetEOCTypeByID(0));
+            CPattern searchPattern = new CPattern(analysis.GetEOCTypeByID(CEOCType.EOCNoType));
             searchPattern.LoadPatternNChilds(1, analysis.GetEOCTypeByName(EOCTypeParent), new CEOCType[] { analysis.GetEOCTypeByName(EOCTypeChild) }, null);
             COperator searchOperator = new COperatorSetFeatures(searchPattern);
             searchOperator.PairingEvaluator = null;
@@ -114,7 +114,7 @@ namespace Agora.Model.OperatorLevel1
 
             if (Trace.IndentLevel == 0)
             {
-                Trace.WriteLine("SetFeatures OK.", tts);
+                Trace.WriteLine("SetFeatures OK.", name);
             }
 
             return changed;

@@ -75,9 +75,9 @@ namespace Agora.Model.OperatorLevel1
                      );
       bool result;
 
-      // The pattern root uses the type with ID 0, and the parent/child types are resolved by name.
+      // The pattern root uses the type EOCNoType, and the parent/child types are resolved by name.
       // A name that is not found is passed on as whatever GetEOCTypeByName returns.
-      CPattern Pattern = new CPattern(analysis.GetEOCTypeByID(0));
+      CPattern Pattern = new CPattern(analysis.GetEOCTypeByID(CEOCType.EOCNoType));
       Pattern.LoadPatternNChilds(
                                   1,
                                   analysis.GetEOCTypeByName(EOCTypeParent),
