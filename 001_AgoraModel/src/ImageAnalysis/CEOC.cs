@@ -43,7 +43,7 @@ namespace Agora.Model.ImageAnalysis
 
         public CEOCType()
         {
-            this.Type = 0;
+            this.Type = EOCNoType;
             this.TypeName = null;
         }
 

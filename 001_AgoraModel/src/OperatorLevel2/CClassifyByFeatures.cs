@@ -112,9 +112,9 @@ namespace Agora.Model.OperatorLevel2
                                                                                 (Type == ClassificationType.ClassifyByForm || Type == ClassificationType.ClassifyBySize), // Need of size normalisation.
                                                     Coefficients,
                                                     new CFeaturesComparator[] { Comparator },
-                                                    (CFeaturesComparator[])null, // No outdoor key words.
-                                                    (CFeaturesComparator[][])null), // No pairing modes.
-                                                    (double[])null, // No position constarint.
+                                                    null, // No outdoor key words.
+                                                    null), // No pairing modes.
+                                                    null, // No position constarint.
                                                     CFeatureMode.BuildArray(imageDimensionalitly), // No feature change.
                                                     true);
 
@@ -147,24 +147,24 @@ namespace Agora.Model.OperatorLevel2
         {
             string strfeatures = ChildFeatures.ToString();
 
-            string strbuffkeywords = "{";
+            string strCoefficients = "{";
 
             // Each inner array gives a trailing comma, e.g. {{1,2,},} for one row holding 1 and 2.
-            foreach (double[] keywordarray in Coefficients)
+            foreach (double[] row in Coefficients)
             {
-                strbuffkeywords += "{";
+                strCoefficients += "{";
 
-                foreach (double keywordvalue in keywordarray)
-                    strbuffkeywords += keywordvalue + ",";
+                foreach (double value in row)
+                    strCoefficients += value + ",";
 
-                strbuffkeywords += "},";
+                strCoefficients += "},";
             }
 
-            strbuffkeywords += "}";
+            strCoefficients += "}";
 
             string strbuffscores = Comparator.ToString();
 
-            return "Classify:" + "Type=" + Enum.GetName(typeof(ClassificationType), Type) + ",Parent=" + EOCTypeParent + ",Child=" + EOCTypeChild + ",New=" + EOCTypeNewEOC + ",Replace=" + Replace.ToString() + ",Features=" + ChildFeatures + ",Coefficients=" + strbuffkeywords + ",Scores=" + strbuffscores + ",";
+            return "Classify:" + "Type=" + Enum.GetName(typeof(ClassificationType), Type) + ",Parent=" + EOCTypeParent + ",Child=" + EOCTypeChild + ",New=" + EOCTypeNewEOC + ",Replace=" + Replace.ToString() + ",Features=" + strfeatures + ",Coefficients=" + strCoefficients + ",Scores=" + strbuffscores + ",";
         }
 
         #endregion

@@ -57,11 +57,9 @@ namespace Agora.Model.OperatorLevel2
     public override bool Apply(CImageAnalysis analysis)
     {
       string name = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
-      bool result = false;
-
       Trace.WriteLine("Delete included EOC...", name);
 
-      return result;
+      return false;
     }
   }
 }

@@ -148,26 +148,26 @@ namespace Agora.Model.OperatorLevel2
         /// <returns></returns>
         public override string ToString()
         {
-            string ssss = "{";
+            string strNeighbouroud = "{";
             if (Neighbouroud != null)
             {
                 foreach (double d in Neighbouroud)
                 {
-                    ssss += d.ToString() + ",";
+                    strNeighbouroud += d.ToString() + ",";
                 }
             }
-            ssss += "}";
-            string sss2 = "{";
+            strNeighbouroud += "}";
+            string strModes = "{";
             // Throws if Modes is null.
             foreach (CFeatureMode mode in Modes)
             {
-                sss2 += mode.ToString() + ",";
+                strModes += mode.ToString() + ",";
             }
-            sss2 += "}";  
+            strModes += "}";  
             return "Fusion:Parent=" + EOCTypeParent + ",Childs=" + EOCTypeChilds + ",New=" + EOCTypeNewEOC + 
                 ",Comparator=" + Comparator.ToString() +
-                ",Modes=" + sss2 +
-                "Neighbouroud=" + ssss + ",";
+                ",Modes=" + strModes +
+                "Neighbouroud=" + strNeighbouroud + ",";
         }
     }
 }

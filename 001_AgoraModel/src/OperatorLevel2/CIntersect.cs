@@ -95,7 +95,7 @@ namespace Agora.Model.OperatorLevel2
         public override bool Apply(CImageAnalysis analysis)
         {
             // Init debug trace
-            string caller = (new StackTrace()).GetFrame(0).GetMethod().ReflectedType.Name;
+            string name = (new StackTrace()).GetFrame(0).GetMethod().ReflectedType.Name;
             bool ret = false;
 
             // The number of analysis dimensions sizes the feature array built for each child.
@@ -103,7 +103,7 @@ namespace Agora.Model.OperatorLevel2
 
             #region Trace
             // Assumes at least two child types.
-            if (Trace.IndentLevel == 0) Trace.WriteLine(EOCTypeChilds[0] + "+" + EOCTypeChilds[1] + "->" + EOCTypeNewEOC +"...", caller);
+            if (Trace.IndentLevel == 0) Trace.WriteLine(EOCTypeChilds[0] + "+" + EOCTypeChilds[1] + "->" + EOCTypeNewEOC +"...", name);
             Trace.Indent();
             #endregion
 
@@ -113,7 +113,7 @@ namespace Agora.Model.OperatorLevel2
             // new type's name turns simplification on.
             if (EOCTypeChilds[0].Contains(EOCTypeNewEOC))
             {
-                Trace.WriteLine("RECURSIVE intersection detected --> Simplification ON.", caller);
+                Trace.WriteLine("RECURSIVE intersection detected --> Simplification ON.", name);
                 simplify = true;
             }
 
@@ -137,7 +137,7 @@ namespace Agora.Model.OperatorLevel2
 
             #region Trace
             Trace.Unindent();
-            if (Trace.IndentLevel == 0) Trace.WriteLine("OK.", caller);
+            if (Trace.IndentLevel == 0) Trace.WriteLine("OK.", name);
             #endregion
 
             return ret;
@@ -178,12 +178,12 @@ namespace Agora.Model.OperatorLevel2
 
             #region Coefficients
             string msgCoeff = "{";
-            foreach (double[] n in Coefficients)
+            foreach (double[] row in Coefficients)
             {
                 msgCoeff += "{";
-                foreach (double i in n)
+                foreach (double value in row)
                 {
-                    msgCoeff += i+",";
+                    msgCoeff += value+",";
                 }
                 msgCoeff += "},";
             }

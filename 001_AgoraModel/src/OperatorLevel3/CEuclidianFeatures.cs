@@ -341,7 +341,7 @@ namespace Agora.Model.OperatorLevel3
 			int dimension_y = 1;
 			// Non-Euclidian dimensions are zeroed in the first projection row, so only X and Y
 			// affect the position comparison.
-			double[][] comparator_position = CPairingEvaluator.CreateStandardProjection(dimensions);
+			double[][] projection = CPairingEvaluator.CreateStandardProjection(dimensions);
 			for(int k = 0; k<dimensions;k++)
 			{
 				if(analysis.GetDimensions()[k] == CDimensionType.EUCLIDIAN_X)
@@ -354,7 +354,7 @@ namespace Agora.Model.OperatorLevel3
 				}
 				else
 				{
-					comparator_position[0][k] = 0.0;
+					projection[0][k] = 0.0;
 				}
 			}
 
@@ -368,23 +368,23 @@ namespace Agora.Model.OperatorLevel3
 			System.Diagnostics.Trace.Indent();
 			// A random suffix keeps the temporary labels distinct from existing labels and from
 			// other runs. Four hex characters leave a small chance of collision.
-			string Temp3 = "LABELFORM" +"_"+Guid.NewGuid().ToString().Substring(0, 4);
-			string Temp2 = "LABELPOSI"+ "_"+Guid.NewGuid().ToString().Substring(0, 4);
-			string Temp1 = "LABELSIZE" + "_"+Guid.NewGuid().ToString().Substring(0, 4);
-			Temp1 = Temp1.ToUpper();
-			Temp2 = Temp2.ToUpper();
-			Temp3 = Temp3.ToUpper();
+			string formLabel = "LABELFORM" +"_"+Guid.NewGuid().ToString().Substring(0, 4);
+			string positionLabel = "LABELPOSI"+ "_"+Guid.NewGuid().ToString().Substring(0, 4);
+			string sizeLabel = "LABELSIZE" + "_"+Guid.NewGuid().ToString().Substring(0, 4);
+			sizeLabel = sizeLabel.ToUpper();
+			positionLabel = positionLabel.ToUpper();
+			formLabel = formLabel.ToUpper();
 
-			CCreateLabel lbload = new CCreateLabel();
-			lbload.EOCType = 0;
-			lbload.EOCTypeName = Temp3;
-			lbload.Apply(analysis);
-			lbload.EOCType = 0;
-			lbload.EOCTypeName = Temp2;
-			lbload.Apply(analysis);
-			lbload.EOCType = 0;
-			lbload.EOCTypeName = Temp1;
-			lbload.Apply(analysis);
+			CCreateLabel createLabel = new CCreateLabel();
+			createLabel.EOCType = CEOCType.EOCNoType;
+			createLabel.EOCTypeName = formLabel;
+			createLabel.Apply(analysis);
+			createLabel.EOCType = CEOCType.EOCNoType;
+			createLabel.EOCTypeName = positionLabel;
+			createLabel.Apply(analysis);
+			createLabel.EOCType = CEOCType.EOCNoType;
+			createLabel.EOCTypeName = sizeLabel;
+			createLabel.Apply(analysis);
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 0 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			//
@@ -393,10 +393,9 @@ namespace Agora.Model.OperatorLevel3
 			System.Diagnostics.Trace.WriteLine("Phase 1 : Classification by Position...", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			System.Diagnostics.Trace.Indent();
 			//Tolerate the modifications of the element.
-			bool result_classifyByPosition = false;//Temporary result
-			// Each phase works on the output label of the one before it (child, then Temp2, Temp1,
-			// Temp3). A disabled phase still runs with empty features, so the chain stays
-			// connected.
+			// Each phase works on the output label of the one before it (child, then the position,
+			// size and form labels). A disabled phase still runs with empty features, so the chain
+			// stays connected.
 			if(UsePosition)
 			{
 				CFeatures p_position = new CFeatures(dimensions);
@@ -423,25 +422,25 @@ namespace Agora.Model.OperatorLevel3
 				}
 				op = new CClassifyByFeatures(this.EOCTypeParent
 					, this.EOCTypeChild
-					, Temp2
+					, positionLabel
 					, p_position
-					, comparator_position
+					, projection
 					, c_position
 					, CClassifyByFeatures.ClassificationType.ClassifyByPosition
 					, false);//
-				result_classifyByPosition = op.Apply(analysis);
+				op.Apply(analysis);
 			}
 			else
 			{
 				op = new CClassifyByFeatures(this.EOCTypeParent
 					, this.EOCTypeChild
-					, Temp2
+					, positionLabel
 					, new CFeatures(dimensions)
-					, comparator_position
+					, projection
 					, new CFeaturesComparator(dimensions)
 					, CClassifyByFeatures.ClassificationType.ClassifyByPosition
 					, false);//
-				result_classifyByPosition = op.Apply(analysis);
+				op.Apply(analysis);
 			}
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 1 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
@@ -450,16 +449,15 @@ namespace Agora.Model.OperatorLevel3
 			//
 			System.Diagnostics.Trace.WriteLine("Phase 2 : Classification by Size...", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			System.Diagnostics.Trace.Indent();
-			bool result_classificationBySize = false;//Temporary result
 			if(UseSize)
 			{
 				CFeatures p_size = new CFeatures(dimensions);
 				CFeaturesComparator c_size = new CFeaturesComparator(dimensions);
 				// The size interval is [0, SizeX] by [0, SizeY]. The comparator settings below
 				// choose whether it acts as a maximum, a minimum or a target.
-				p_size.a[dimension_x] = (double) 0.0;
+				p_size.a[dimension_x] = 0.0;
 				p_size.b[dimension_x] = SizeX;
-				p_size.a[dimension_y] = (double) 0.0;
+				p_size.a[dimension_y] = 0.0;
 				p_size.b[dimension_y] = SizeY;
 				switch(SizeType)
 				{
@@ -521,26 +519,26 @@ namespace Agora.Model.OperatorLevel3
 					}
 				}
 				op = new CClassifyByFeatures(this.EOCTypeParent
-					, Temp2															//  Eoctype child
-					, Temp1															//  Eoctype new 
+					, positionLabel													//  Eoctype child
+					, sizeLabel														//  Eoctype new 
 					, p_size														//  CFeatures
-					, comparator_position											//  Comparateur position identité pour les dimensions non-euclidiennes.
+					, projection													//  Comparateur position identité pour les dimensions non-euclidiennes.
 					, c_size														//  Comparateur 
 					, CClassifyByFeatures.ClassificationType.ClassifyBySize			//  Type de classification
 					, false);														//  Negation du résultat ?
-				result_classificationBySize = op.Apply(analysis);
+				op.Apply(analysis);
 			}
 			else
 			{
 				op = new CClassifyByFeatures(this.EOCTypeParent
-					, Temp2
-					, Temp1
+					, positionLabel
+					, sizeLabel
 					, new CFeatures(dimensions)
-					, comparator_position
+					, projection
 					, new CFeaturesComparator(dimensions)
 					, CClassifyByFeatures.ClassificationType.ClassifyBySize
 					, false);//
-				result_classificationBySize = op.Apply(analysis);
+				op.Apply(analysis);
 			}
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 2 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
@@ -549,8 +547,7 @@ namespace Agora.Model.OperatorLevel3
 			//
 			System.Diagnostics.Trace.WriteLine("Phase 3 : Classification by Form...", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			System.Diagnostics.Trace.Indent();
-			bool result_classifyByForm = false;//Temporary result
-			// A true UseForm creates no phase-3 operator, so Temp3 gets no elements and phase 4
+			// A true UseForm creates no phase-3 operator, so formLabel gets no elements and phase 4
 			// inserts nothing.
 			if(UseForm)
 			{
@@ -558,14 +555,14 @@ namespace Agora.Model.OperatorLevel3
 			else
 			{
 				op = new CClassifyByFeatures(this.EOCTypeParent
-					, Temp1
-					, Temp3
+					, sizeLabel
+					, formLabel
 					, new CFeatures(dimensions)
-					, comparator_position
+					, projection
 					, new CFeaturesComparator(dimensions)
 					, CClassifyByFeatures.ClassificationType.ClassifyByPosition
 					, false);//
-				result_classifyByForm = op.Apply(analysis);
+				op.Apply(analysis);
 			}
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 3 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
@@ -574,13 +571,12 @@ namespace Agora.Model.OperatorLevel3
 			//--
 			System.Diagnostics.Trace.WriteLine("Phase 4 : Finally, inserts " + EOCTypeNewEOC +"...", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			System.Diagnostics.Trace.Indent();
-			// Only this last classification sets the return value; earlier results are kept but
-			// not used.
+			// Only this last classification sets the return value.
 			op = new CClassifyByFeatures(this.EOCTypeParent
-				, Temp3
+				, formLabel
 				, this.EOCTypeNewEOC
 				, new CFeatures(dimensions)
-				, comparator_position
+				, projection
 				, new CFeaturesComparator(dimensions)
 				, CClassifyByFeatures.ClassificationType.ClassifyByPosition
 				, false);//
@@ -591,21 +587,21 @@ namespace Agora.Model.OperatorLevel3
 			System.Diagnostics.Trace.Indent();
 			// Remove the temporary elements under the new groups first, then under the parent, and
 			// delete the labels themselves last, after no element uses them.
-			CDelete lbdel = new CDelete(EOCTypeNewEOC,Temp3,false,true); lbdel.Apply(analysis);
-			lbdel = new CDelete(EOCTypeNewEOC,Temp1,false,true); lbdel.Apply(analysis);
-			lbdel = new CDelete(EOCTypeNewEOC,Temp2,false,true); lbdel.Apply(analysis);
+			CDelete lbdel = new CDelete(EOCTypeNewEOC,formLabel,false,true); lbdel.Apply(analysis);
+			lbdel = new CDelete(EOCTypeNewEOC,sizeLabel,false,true); lbdel.Apply(analysis);
+			lbdel = new CDelete(EOCTypeNewEOC,positionLabel,false,true); lbdel.Apply(analysis);
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 5 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 
 			System.Diagnostics.Trace.WriteLine("Phase 6 : Cleaning...", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 			System.Diagnostics.Trace.Indent();
-			lbdel = new CDelete(EOCTypeParent,Temp3,false,true); lbdel.Apply(analysis);
-			lbdel = new CDelete(EOCTypeParent,Temp1,false,true); lbdel.Apply(analysis);
-			lbdel = new CDelete(EOCTypeParent,Temp2,false,true); lbdel.Apply(analysis);
+			lbdel = new CDelete(EOCTypeParent,formLabel,false,true); lbdel.Apply(analysis);
+			lbdel = new CDelete(EOCTypeParent,sizeLabel,false,true); lbdel.Apply(analysis);
+			lbdel = new CDelete(EOCTypeParent,positionLabel,false,true); lbdel.Apply(analysis);
 			CDeleteLabel lb_delete = new CDeleteLabel();
-			lb_delete.EOCTypeName = Temp3; lb_delete.Apply(analysis);
-			lb_delete.EOCTypeName = Temp1; lb_delete.Apply(analysis);
-			lb_delete.EOCTypeName = Temp2; lb_delete.Apply(analysis);
+			lb_delete.EOCTypeName = formLabel; lb_delete.Apply(analysis);
+			lb_delete.EOCTypeName = sizeLabel; lb_delete.Apply(analysis);
+			lb_delete.EOCTypeName = positionLabel; lb_delete.Apply(analysis);
 			System.Diagnostics.Trace.Unindent();
 			System.Diagnostics.Trace.WriteLine("Phase 6 : OK.", new System.Diagnostics.StackTrace().GetFrame(0).GetMethod().ReflectedType.Name);
 

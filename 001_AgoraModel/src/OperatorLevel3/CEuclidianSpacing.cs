@@ -148,10 +148,10 @@ namespace Agora.Model.OperatorLevel3
         override public bool Apply(CImageAnalysis analysis)
         {
             // scope for tracing
-            string tts = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
+            string name = new StackTrace().GetFrame(0).GetMethod().ReflectedType.Name;
             bool changed = false;
 
-            Trace.WriteLine("Euclidian spacing...", tts);
+            Trace.WriteLine("Euclidian spacing...", name);
 
             /** Apply **/
 
@@ -167,7 +167,7 @@ namespace Agora.Model.OperatorLevel3
 
             // Setting Features
             // Operations
-            Trace.WriteLine("Phase 1 : Set Features...", tts);
+            Trace.WriteLine("Phase 1 : Set Features...", name);
             Trace.Indent();
 
             CFeatureMode[] modes = null;
@@ -207,10 +207,10 @@ namespace Agora.Model.OperatorLevel3
             }
 
             Trace.Unindent();
-            Trace.WriteLine("Phase 1 : OK.", tts);
+            Trace.WriteLine("Phase 1 : OK.", name);
 
             // Inserting 
-            Trace.WriteLine("Phase 2 : Insert " + EOCTypeNewEOC + "...", tts);
+            Trace.WriteLine("Phase 2 : Insert " + EOCTypeNewEOC + "...", name);
             Trace.Indent();
 
             CFeaturesComparator maxComp = new CFeaturesComparator(nbDim);
@@ -269,11 +269,11 @@ namespace Agora.Model.OperatorLevel3
             }
 
             Trace.Unindent();
-            Trace.WriteLine("Phase 2 : OK.", tts);
+            Trace.WriteLine("Phase 2 : OK.", name);
 
             /** End Apply **/
 
-            Trace.WriteLine("Euclidian spacing OK.", tts);
+            Trace.WriteLine("Euclidian spacing OK.", name);
 
             return changed;
         }

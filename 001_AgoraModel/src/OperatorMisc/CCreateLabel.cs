@@ -12,7 +12,7 @@ namespace Agora.Model.OperatorMisc
     /// </summary>
     public class CCreateLabel : CStepOperator
     {
-        private int _EOCType = 0; // 0 = Not used
+        private int _EOCType = CEOCType.EOCNoType; // No type = Not used
         private string _EOCTypeName = "";
 
         public int EOCType
@@ -60,8 +60,7 @@ namespace Agora.Model.OperatorMisc
         public override CStepOperator Clone()
         {
             // Copies the current type, which may have been filled in by an earlier Apply.
-            CCreateLabel createlabel = new CCreateLabel(_EOCType, _EOCTypeName.ToUpper());
-            return createlabel;
+            return new CCreateLabel(_EOCType, _EOCTypeName.ToUpper());
         }
         
 
@@ -79,8 +78,9 @@ namespace Agora.Model.OperatorMisc
             // Upper-cased again because the property setter stores the name as given.
             _EOCTypeName = _EOCTypeName.ToUpper();
             
-            // A non-zero type asks for that explicit ID; zero lets the analysis choose one.
-            if (_EOCType != 0)
+            // Any type but EOCNoType asks for that explicit ID; EOCNoType lets the analysis choose
+            // one.
+            if (_EOCType != CEOCType.EOCNoType)
             {
                 // New label with explicit ID
                 analysis.CreateEOCType(_EOCType, _EOCTypeName);
