@@ -23,8 +23,8 @@ namespace TestInsert
 
             CViewModel lViewModel = new CViewModel();
 
-            string lModelsDir = AppDomain.CurrentDomain.BaseDirectory;
-            lViewModel.ProjectSetProjectDirectory(lModelsDir);
+            string lProjectDir = AppDomain.CurrentDomain.BaseDirectory;
+            lViewModel.ProjectSetProjectDirectory(lProjectDir);
 
             string lImagesDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images");
             lViewModel.ProjectSetImagesSubDirectory(lImagesDir);

@@ -17,7 +17,7 @@ namespace TestScenarioXML
     {
       CScenario scen = new CScenario();
 
-      scen.Dimensions = new int[] { 1, 2, 3, 4 };
+      scen.Dimensions = new int[] { (int)CDimensionType.EUCLIDIAN_X, (int)CDimensionType.EUCLIDIAN_Y, (int)CDimensionType.RANGEMAP_X, (int)CDimensionType.RANGEMAP_Y };
       // Both files are resolved beside the program, not the working directory.
       scen.Init(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sizes01.jpg"));
 
@@ -33,24 +33,24 @@ namespace TestScenarioXML
       
       // The child and new-object type names must match the labels created by the two earlier
       // steps, so those steps are added first.
-      CClassifyByFeatures neweoc = new CClassifyByFeatures();
+      CClassifyByFeatures classify = new CClassifyByFeatures();
 
       // Four feature bounds, matching the comparator size and the four coefficients.
-      neweoc.ChildFeatures = new CFeatures(new double[] { 0, 0, 0, 0 }, new double[] { 1, 2, 3, 4 });
-      neweoc.Comparator = new CFeaturesComparator(4);
-      neweoc.Coefficients = new double[][] { new double[] { 1, 1, 1, 1 } };
-      neweoc.EOCTypeChild = "CHILD";
-      neweoc.EOCTypeNewEOC = "NEW";
-      neweoc.EOCTypeParent = "DOCUMENT";
-      neweoc.Type = CClassifyByFeatures.ClassificationType.ClassifyByPosition;
-      step = new CScenarioStep(neweoc);
+      classify.ChildFeatures = new CFeatures(new double[] { 0, 0, 0, 0 }, new double[] { 1, 2, 3, 4 });
+      classify.Comparator = new CFeaturesComparator(4);
+      classify.Coefficients = new double[][] { new double[] { 1, 1, 1, 1 } };
+      classify.EOCTypeChild = "CHILD";
+      classify.EOCTypeNewEOC = "NEW";
+      classify.EOCTypeParent = "DOCUMENT";
+      classify.Type = CClassifyByFeatures.ClassificationType.ClassifyByPosition;
+      step = new CScenarioStep(classify);
       scen.AddStep(step);
 
       scen.Save(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "s01.xml"));
 
       // Reloads the file just written, so the XML round trip is exercised; the loaded scenario is
       // not compared against the original.
-      CScenario scen2 = CScenario.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "s01.xml"));
+      CScenario.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "s01.xml"));
 
     }
   }

@@ -266,8 +266,8 @@ namespace AgoraTests
         [Fact]
         public void RemovedElementKeepsItsOwnDimensions()
         {
-            CEOC parent = new CEOC(new CEOCType(1, "DOCUMENT"));
-            CEOC child = new CEOC(null, new Rectangle(10, 20, 5, 6), new CEOCType(2, "CC"));
+            CEOC parent = new CEOC(new CEOCType(CEOCType.EOCDocument, "DOCUMENT"));
+            CEOC child = new CEOC(null, new Rectangle(10, 20, 5, 6), new CEOCType(CEOCType.EOCCC, "CC"));
             child.SetDimensions(new[] { CDimensionType.EUCLIDIAN_X, CDimensionType.EUCLIDIAN_Y });
             parent.AddChild(child);
             parent.RemoveChild(child);
@@ -345,7 +345,7 @@ namespace AgoraTests
         [Fact]
         public void ArrangementNeverReusesAStoredElement()
         {
-            CEOCType cc = new CEOCType(2, "CC");
+            CEOCType cc = new CEOCType(CEOCType.EOCCC, "CC");
             CEOC candidate = new CEOC(cc);
             new CGraph(candidate);
             for (int i = 0; i < 4; i++)

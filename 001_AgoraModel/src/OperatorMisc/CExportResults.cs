@@ -33,36 +33,31 @@ namespace Agora.Model.OperatorMisc
                 // Each token is copied into a new string in the freshly initialised field list.
                 // The instance therefore owns its own lists, and changing the caller's lists
                 // afterwards does not affect it.
-                string newToken = new String(token.ToCharArray());
-                _AltoTextblockEOCTypes.Add(newToken);
+                _AltoTextblockEOCTypes.Add(new String(token.ToCharArray()));
             }
 
             _AltoTextlineEOCTypes.Clear();
             foreach (var token in textlineEOCTypes)
             {
-                string newToken = new String(token.ToCharArray());
-                _AltoTextlineEOCTypes.Add(newToken);
+                _AltoTextlineEOCTypes.Add(new String(token.ToCharArray()));
             }
 
             _AltoWordEOCTypes.Clear();
             foreach (var token in wordEOCTypes)
             {
-                string newToken = new String(token.ToCharArray());
-                _AltoWordEOCTypes.Add(newToken);
+                _AltoWordEOCTypes.Add(new String(token.ToCharArray()));
             }
 
             _AltoStringEOCTypes.Clear();
             foreach (var token in stringEOCTypes)
             {
-                string newToken = new String(token.ToCharArray());
-                _AltoStringEOCTypes.Add(newToken);
+                _AltoStringEOCTypes.Add(new String(token.ToCharArray()));
             }
 
             _AltoIllustrationEOCTypes.Clear();
             foreach (var token in illustrationEOCTypes)
             {
-                string newToken = new String(token.ToCharArray());
-                _AltoIllustrationEOCTypes.Add(newToken);
+                _AltoIllustrationEOCTypes.Add(new String(token.ToCharArray()));
             }
 
             AltoGenerateThumbnails = generateThumbnails;
@@ -435,27 +430,27 @@ namespace Agora.Model.OperatorMisc
 
                     GenerateThumbnailText(textBlock.ID, textblock.BoundingBox);
 
-                    Rectangle tmpRect1 = new Rectangle((int)textBlock.HPOS, (int)textBlock.VPOS, (int)textBlock.WIDTH, (int)textBlock.HEIGHT);
-                    Rectangle tmpRect2;
+                    Rectangle blockRect = new Rectangle((int)textBlock.HPOS, (int)textBlock.VPOS, (int)textBlock.WIDTH, (int)textBlock.HEIGHT);
+                    Rectangle printSpaceRect;
                     // The first block seeds the print space, and each later block is merged into
                     // it with Union. For example, blocks (10,20,100,50) and (200,5,40,30) give
                     // HPOS 10, VPOS 5, WIDTH 230, HEIGHT 65. A block that itself has zero width
                     // and height leaves the print space looking unset for the next block.
                     if (_AltoData.Layout.Page[0].PrintSpace.WIDTH == 0.0f && _AltoData.Layout.Page[0].PrintSpace.HEIGHT == 0.0f)
                     {
-                        tmpRect2 = tmpRect1;
+                        printSpaceRect = blockRect;
                     }
                     else
                     {
-                        tmpRect2 = new Rectangle((int)_AltoData.Layout.Page[0].PrintSpace.HPOS, (int)_AltoData.Layout.Page[0].PrintSpace.VPOS,
+                        printSpaceRect = new Rectangle((int)_AltoData.Layout.Page[0].PrintSpace.HPOS, (int)_AltoData.Layout.Page[0].PrintSpace.VPOS,
                                                  (int)_AltoData.Layout.Page[0].PrintSpace.WIDTH, (int)_AltoData.Layout.Page[0].PrintSpace.HEIGHT);
                     }
-                    Rectangle uRect = Rectangle.Union(tmpRect1, tmpRect2);
+                    Rectangle unionRect = Rectangle.Union(blockRect, printSpaceRect);
 
-                    _AltoData.Layout.Page[0].PrintSpace.HPOS = (float)uRect.Left;
-                    _AltoData.Layout.Page[0].PrintSpace.VPOS = (float)uRect.Top;
-                    _AltoData.Layout.Page[0].PrintSpace.WIDTH = (float)uRect.Width;
-                    _AltoData.Layout.Page[0].PrintSpace.HEIGHT = (float)uRect.Height;
+                    _AltoData.Layout.Page[0].PrintSpace.HPOS = (float)unionRect.Left;
+                    _AltoData.Layout.Page[0].PrintSpace.VPOS = (float)unionRect.Top;
+                    _AltoData.Layout.Page[0].PrintSpace.WIDTH = (float)unionRect.Width;
+                    _AltoData.Layout.Page[0].PrintSpace.HEIGHT = (float)unionRect.Height;
 
                     List<CEOC>  textlines = new List<CEOC>();
                     // Only direct children are examined, so a line nested one level deeper is not
@@ -511,37 +506,37 @@ namespace Agora.Model.OperatorMisc
                                     CEOC word = words[k];
                                     // For example, word 1 of line 0 in block 3 has the ID
                                     // "00042.3.0.1", and its second string has "00042.3.0.1.1".
-                                    string tbid = textLine.ID + "." +  k.ToString();
+                                    string wordId = textLine.ID + "." +  k.ToString();
 
-                                    GenerateThumbnailText(tbid, word.BoundingBox);
+                                    GenerateThumbnailText(wordId, word.BoundingBox);
 
-                                    List<CEOC> tbstrings = new List<CEOC>();
+                                    List<CEOC> wordStrings = new List<CEOC>();
                                     foreach (var s in word.Childs)
                                     {
                                         if (_AltoStringEOCTypes.Contains(s.Eoctype.TypeName))
                                         {
-                                            tbstrings.Add(s);
+                                            wordStrings.Add(s);
                                         }
                                     }
 
-                                    if (tbstrings.Count > 0)
+                                    if (wordStrings.Count > 0)
                                     {
-                                        tbstrings.Sort(CompareEOCByBoundingBoxLeft);
+                                        wordStrings.Sort(CompareEOCByBoundingBoxLeft);
 
                                         // ALTO : PAGE PRINTSPACE : TEXTBLOCK : TEXTLINE : STRINGS
-                                        for (int l = 0; l < tbstrings.Count; ++l)
+                                        for (int l = 0; l < wordStrings.Count; ++l)
                                         {
-                                            CEOC tbstring = tbstrings[l];
+                                            CEOC stringEOC = wordStrings[l];
                                             StringType sd = new StringType();
-                                            sd.ID = tbid + "." + l.ToString();
-                                            sd.STYLEREFS = tbstring.Eoctype.TypeName;
+                                            sd.ID = wordId + "." + l.ToString();
+                                            sd.STYLEREFS = stringEOC.Eoctype.TypeName;
                                             // No recognised text is exported. Every string carries
                                             // the fixed content "*".
                                             sd.CONTENT = "*";
-                                            sd.HPOS = (float)tbstring.BoundingBox.Left;
-                                            sd.VPOS = (float)tbstring.BoundingBox.Top;
-                                            sd.WIDTH = (float)tbstring.BoundingBox.Width;
-                                            sd.HEIGHT = (float)tbstring.BoundingBox.Height;
+                                            sd.HPOS = (float)stringEOC.BoundingBox.Left;
+                                            sd.VPOS = (float)stringEOC.BoundingBox.Top;
+                                            sd.WIDTH = (float)stringEOC.BoundingBox.Width;
+                                            sd.HEIGHT = (float)stringEOC.BoundingBox.Height;
                                             // These Specified flags make XmlSerializer emit the
                                             // optional position attributes.
                                             sd.HPOSSpecified = true;
@@ -549,7 +544,7 @@ namespace Agora.Model.OperatorMisc
                                             sd.HEIGHTSpecified = true;
                                             sd.WIDTHSpecified = true;
 
-                                            GenerateThumbnailText(sd.ID, tbstring.BoundingBox);
+                                            GenerateThumbnailText(sd.ID, stringEOC.BoundingBox);
 
                                             strings.Add(sd);
                                         }
@@ -635,7 +630,7 @@ namespace Agora.Model.OperatorMisc
             return true;
         }
 
-        private void _GenerateThumbnail(string dstFilename, Rectangle rect)
+        private void GenerateThumbnail(string dstFilename, Rectangle rect)
         {
             string srcFilename = Path.Combine(Path.Combine(GLOBALDATA.ProjectDirectory, "images"), _AltoData.Description.sourceImageInformation.fileName);
 
@@ -651,10 +646,10 @@ namespace Agora.Model.OperatorMisc
             
             // The crop uses the region's rectangle directly, without clamping it to the image
             // bounds.
-            FastBitmap _SrcImageFB = new FastBitmap(_SrcImage);
-            _SrcImageFB.LockImage();
-            Bitmap thumb = _SrcImageFB.Clone(rect.X, rect.Y, rect.Width, rect.Height);
-            _SrcImageFB.UnlockImage();
+            FastBitmap srcImageFB = new FastBitmap(_SrcImage);
+            srcImageFB.LockImage();
+            Bitmap thumb = srcImageFB.Clone(rect.X, rect.Y, rect.Width, rect.Height);
+            srcImageFB.UnlockImage();
 
             // The saved format follows the same flag that chooses the extension in
             // BuildThumbnailFilename, so names and contents match.
@@ -707,9 +702,7 @@ namespace Agora.Model.OperatorMisc
                 fileExtension = "jpg";
             }
 
-            string filename = filenameBegin + ID + "." + fileExtension;
-
-            return filename;
+            return filenameBegin + ID + "." + fileExtension;
         }
 
         private void GenerateThumbnailText(string ID, Rectangle rect)
@@ -736,7 +729,7 @@ namespace Agora.Model.OperatorMisc
 
             string dstFilename = Path.Combine(basepath, BuildThumbnailFilename(ID));
 
-            _GenerateThumbnail(dstFilename, rect);
+            GenerateThumbnail(dstFilename, rect);
         }
 
         private void GenerateThumbnailIllustration(string ID, Rectangle rect)
@@ -755,7 +748,7 @@ namespace Agora.Model.OperatorMisc
 
             string dstFilename = Path.Combine(basepath, BuildThumbnailFilename(ID));
 
-            _GenerateThumbnail(dstFilename, rect);
+            GenerateThumbnail(dstFilename, rect);
         }
 
         #endregion //Helpers

@@ -264,11 +264,11 @@ namespace Agora.Model.Project
         public void ScenarioLoad(string filename)
         {
             string cleanfilename = System.IO.Path.GetFileName(filename);
-                string imagesfile = System.IO.Path.Combine(_Directory, cleanfilename);
-                if (System.IO.File.Exists(imagesfile))
+                string scenarioFile = System.IO.Path.Combine(_Directory, cleanfilename);
+                if (System.IO.File.Exists(scenarioFile))
                 {
                     _ScenarioFilename = cleanfilename;
-                    _Scenario = CScenario.Load(imagesfile);
+                    _Scenario = CScenario.Load(scenarioFile);
                     if (_CurrentImageNum >= 0)
                     {
                         ScenarioInit();
