@@ -447,10 +447,10 @@ namespace Agora.Model.OperatorMisc
                     }
                     Rectangle unionRect = Rectangle.Union(blockRect, printSpaceRect);
 
-                    _AltoData.Layout.Page[0].PrintSpace.HPOS = (float)unionRect.Left;
-                    _AltoData.Layout.Page[0].PrintSpace.VPOS = (float)unionRect.Top;
-                    _AltoData.Layout.Page[0].PrintSpace.WIDTH = (float)unionRect.Width;
-                    _AltoData.Layout.Page[0].PrintSpace.HEIGHT = (float)unionRect.Height;
+                    _AltoData.Layout.Page[0].PrintSpace.HPOS = unionRect.Left;
+                    _AltoData.Layout.Page[0].PrintSpace.VPOS = unionRect.Top;
+                    _AltoData.Layout.Page[0].PrintSpace.WIDTH = unionRect.Width;
+                    _AltoData.Layout.Page[0].PrintSpace.HEIGHT = unionRect.Height;
 
                     List<CEOC>  textlines = new List<CEOC>();
                     // Only direct children are examined, so a line nested one level deeper is not
@@ -476,10 +476,10 @@ namespace Agora.Model.OperatorMisc
                             TextBlockTypeTextLine textLine = new TextBlockTypeTextLine();
                             textLine.ID = textBlock.ID + "." + j.ToString();
                             textLine.STYLEREFS = textline.Eoctype.TypeName;
-                            textLine.HPOS = (float)textline.BoundingBox.Left;
-                            textLine.VPOS = (float)textline.BoundingBox.Top;
-                            textLine.WIDTH = (float)textline.BoundingBox.Width;
-                            textLine.HEIGHT = (float)textline.BoundingBox.Height;
+                            textLine.HPOS = textline.BoundingBox.Left;
+                            textLine.VPOS = textline.BoundingBox.Top;
+                            textLine.WIDTH = textline.BoundingBox.Width;
+                            textLine.HEIGHT = textline.BoundingBox.Height;
 
                             GenerateThumbnailText(textLine.ID, textline.BoundingBox);
 
@@ -533,10 +533,10 @@ namespace Agora.Model.OperatorMisc
                                             // No recognised text is exported. Every string carries
                                             // the fixed content "*".
                                             sd.CONTENT = "*";
-                                            sd.HPOS = (float)stringEOC.BoundingBox.Left;
-                                            sd.VPOS = (float)stringEOC.BoundingBox.Top;
-                                            sd.WIDTH = (float)stringEOC.BoundingBox.Width;
-                                            sd.HEIGHT = (float)stringEOC.BoundingBox.Height;
+                                            sd.HPOS = stringEOC.BoundingBox.Left;
+                                            sd.VPOS = stringEOC.BoundingBox.Top;
+                                            sd.WIDTH = stringEOC.BoundingBox.Width;
+                                            sd.HEIGHT = stringEOC.BoundingBox.Height;
                                             // These Specified flags make XmlSerializer emit the
                                             // optional position attributes.
                                             sd.HPOSSpecified = true;
